@@ -1,0 +1,67 @@
+using System;
+using UnityEngine;
+
+[ExecuteInEditMode]
+[RequireComponent(typeof(AudioSource))]
+public class AnimationAudios : MonoBehaviour {
+	public AudioClip[] clips;
+	private AudioSource m_audioSource;
+	private int m_currIndex;
+	private bool m_isStopped;
+	private bool m_cacheIsPlay;
+	public float playIndex = -1;
+	public Action<int> onChanage;
+	
+	void Awake() {
+		m_audioSource = GetComponent<AudioSource>();
+		m_audioSource.playOnAwake = false;
+	}
+	// Use this for initialization
+	void Start() {
+		m_currIndex = Mathf.RoundToInt(playIndex);
+		if(m_currIndex == -1)
+			m_audioSource.Stop();
+		else if(onChanage != null)
+			onChanage(m_currIndex);
+	}
+	
+	// Update is called once per frame
+	void Update() {
+		int temp = Mathf.RoundToInt(playIndex);
+		// playIndex is keyed by animation and can pass through fractions; only an exact whole
+		// value that differs from the current one counts. For example, 1.4 is ignored until it
+		// reaches exactly 1.
+		if(temp == playIndex && m_currIndex != temp) {
+			if(temp == -1) {
+				m_audioSource.Stop();
+			} else {
+				// An index past the clip array plays nothing, but still becomes current and still
+				// fires onChanage.
+				if(temp < clips.Length) {
+					m_audioSource.clip = clips[temp];
+					// 当前没有暂停则播放
+					if(!m_isStopped)
+						m_audioSource.Play();
+				}
+			}
+			m_currIndex = temp;
+			if(onChanage != null)
+				onChanage(m_currIndex);
+		}
+	}
+	public void StopAudio() {
+		m_isStopped = true;
+		// Remembered so ResumeAudio restarts only a clip that was playing when paused.
+		m_cacheIsPlay = m_audioSource.isPlaying;
+		if(m_audioSource.isPlaying)
+			m_audioSource.Pause();
+	}
+	public void ResumeAudio() {
+		m_isStopped = false;
+		if(m_cacheIsPlay)
+			m_audioSource.Play();
+	}
+	void OnAudio(int i) {
+		playIndex = i;
+	}
+}
