@@ -60,10 +60,10 @@ public class DressupViewController : MonoBehaviour
         {
             Destroy(jamsime.GetChild(0).gameObject);
 
-            m_SavePart = GameManager.Instance.savedJasmine.GetComponentInChildren<BodyPart>();
+            m_SavePart = GameManager.Instance.savedJasmine.GetComponentInChildren<BodyPart>(true);
 
             GameObject obj = Instantiate(GameManager.Instance.savedJasmine);
-            m_Part = obj.GetComponentInChildren<BodyPart>();
+            m_Part = obj.GetComponentInChildren<BodyPart>(true);
             obj.transform.parent = jamsime;
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = Vector3.zero;
@@ -121,7 +121,7 @@ public class DressupViewController : MonoBehaviour
     /// </summary>
     public void ChangeProp(string i)
     {
-        foreach (var item in DressupManager.Instance.uiController.diyPropIcons.GetComponentsInChildren<Toggle>())
+        foreach (var item in DressupManager.Instance.uiController.diyPropIcons.GetComponentsInChildren<Toggle>(true))
         {
             item.isOn = false;
         }

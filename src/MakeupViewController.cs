@@ -37,9 +37,9 @@ public class MakeupViewController : MonoBehaviour {
         {
             Destroy(jamsime.GetChild(0).gameObject);
             // m_SavePart points at the saved template, not the working copy; edits go to m_Part.
-            m_SavePart = GameManager.Instance.savedJasmine.GetComponentInChildren<BodyPart>();
+            m_SavePart = GameManager.Instance.savedJasmine.GetComponentInChildren<BodyPart>(true);
             var savePlayerObj = GameObject.Instantiate(GameManager.Instance.savedJasmine);
-            m_Part = savePlayerObj.GetComponentInChildren<BodyPart>();
+            m_Part = savePlayerObj.GetComponentInChildren<BodyPart>(true);
             savePlayerObj.transform.parent = jamsime;
             savePlayerObj.transform.localScale = Vector3.one;
             savePlayerObj.transform.localPosition = Vector3.zero;

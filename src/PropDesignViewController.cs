@@ -96,9 +96,12 @@ public class PropDesignViewController : MonoBehaviour {
 		foreach(var sr in anchorRightContent.GetComponentsInChildren<SpriteRenderer>(true)){
 			sr.sortingOrder = 0;
 		}
-		// Cut pieces faded by a previous style come back fully opaque.
+		// Cut pieces faded by a previous style come back fully opaque and cuttable.
 		foreach(var sr in designContent.GetComponentsInChildren<SpriteRenderer>()){
 			sr.color = Color.white;
+		}
+		foreach(var c in designContent.GetComponentsInChildren<Collider2D>(true)){
+			c.enabled = true;
 		}
 		Vector3 oldPos = designContent.localPosition;
 		designContent.localPosition = new Vector3 (-8, 0, 0);

@@ -4,7 +4,8 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Raises OnHover every frame its collider overlaps one of its targets (a tool over the piece it
-/// works on); hoverCollider2D is that target, or null.
+/// works on); hoverCollider2D is that target, or null. A tool whose dragging is switched off
+/// hovers no more.
 /// </summary>
 public class SpriteCollisionTriggerTool : MonoBehaviour
 {
@@ -19,7 +20,8 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
     {
         hoverCollider2D = null;
         Collider2D col = GetComponent<Collider2D>();
-        if (!col.isActiveAndEnabled)
+        SpriteDrag drag = GetComponent<SpriteDrag>();
+        if (!col.isActiveAndEnabled || drag && !drag.enabled)
         {
             return;
         }

@@ -81,6 +81,7 @@ public class StepCollect : MonoBehaviour
             if (this.m_stepIndex < 0)
             {
                 this.m_stepIndex = 0;
+                return;
             }
         }
         else
