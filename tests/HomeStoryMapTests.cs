@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -10,56 +8,6 @@ using Object = UnityEngine.Object;
 
 public class HomeStoryMapTests : GameTest
 {
-    /// <summary>Enters scene through the Loading prefab, as the pages do, and runs until the page removed it.</summary>
-    internal static void Enter(string scene, Action builder)
-    {
-        Host.RegisterScene(scene, builder);
-        Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = scene;
-        Assert.True(Host.RunUntil(() => Loading.current == null, 1));
-    }
-
-    /// <summary>A 2 s clip, registered under its Resources path.</summary>
-    internal static AudioClip Clip(string path)
-    {
-        AudioClip clip = AudioClip.Create(path, 88200, 1, 44100, false);
-        Host.RegisterAsset(path, clip);
-        return clip;
-    }
-
-    internal static string[] Played() { return AudioSource.allPlayed.Select(c => c.name).ToArray(); }
-
-    internal static RectTransform Box(string name, Transform parent) { return (RectTransform)Scenes.Make(name, parent, typeof(RectTransform)).transform; }
-
-    internal static void Btn(string name, Transform parent, UnityAction call) { Scenes.Make<Button>(name, parent, typeof(Image)).onClick.AddListener(call); }
-
-    internal static void Near(Vector3 expected, Vector3 actual) { Assert.True(expected == actual, expected + " != " + actual); }
-
-    internal static void RegisterRateUs()
-    {
-        Host.RegisterPrefab("RateUsPopUp", () =>
-        {
-            RateUsPopUp pop = Scenes.Make<RateUsPopUp>("RateUsPopUp", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = Box("Container", pop.transform);
-            Btn("Rate", pop.container, pop.OnClickRate);
-            return pop.gameObject;
-        });
-    }
-
-    static void RegisterConfirm()
-    {
-        Host.RegisterPrefab("ConfirmPopUp", () =>
-        {
-            ConfirmPopUpController pop = Scenes.Make<ConfirmPopUpController>("ConfirmPopUp", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = Box("Container", pop.transform);
-            pop.txtInfo = Scenes.Make<Text>("Info", pop.container);
-            Btn("Yes", pop.container, pop.OnClickYES);
-            Btn("No", pop.container, pop.OnClickNO);
-            return pop.gameObject;
-        });
-    }
-
     static void Escape()
     {
         Host.SetKey(KeyCode.Escape, true);
@@ -143,7 +91,6 @@ public class HomeStoryMapTests : GameTest
     [Fact]
     public void EscapeOpensOneQuitPromptNoClosesItYesQuitsAfterClosing()
     {
-        RegisterConfirm();
         Load("HomePage", () => Scenes.BuildHome());
         Escape();
         ConfirmPopUpController pop = ConfirmPopUpController.instance;
@@ -167,7 +114,6 @@ public class HomeStoryMapTests : GameTest
     [Fact]
     public void EscapeWhileTheLoadingScreenIsUpOpensNoPrompt()
     {
-        RegisterConfirm();
         HomePageManager home = null;
         Host.RegisterScene("HomePage", () => home = Scenes.BuildHome());
         Object.Instantiate(Resources.Load<Loading>("Loading2")).nextScene = "HomePage";
@@ -184,7 +130,6 @@ public class HomeStoryMapTests : GameTest
     [Fact]
     public void RateUsOpensOnTheCanvasAndRatesThenPrivacyOpensItsPage()
     {
-        RegisterRateUs();
         HomePageManager home = null;
         Load("HomePage", () => home = Scenes.BuildHome());
         EventSystem.Click(home.uiController.btnRateus.gameObject);
@@ -203,11 +148,8 @@ public class HomeStoryMapTests : GameTest
     {
         Transform canvas = Scenes.BuildStage();
         StoryViewController view = Scenes.Make<StoryViewController>("StoryView", null);
-        view.jasmine = Scenes.Make("Jasmine", null).transform;
-        Scenes.Make("armature", view.jasmine, typeof(Animator));
-        Button skip = Scenes.Make<Button>("BtnSkip", canvas, typeof(Image));
-        skip.onClick.AddListener(view.OnSkip);
-        view.btnSkip = skip.transform;
+        view.jasmine = Figure("Jasmine", null);
+        view.btnSkip = Btn("BtnSkip", canvas, view.OnSkip).transform;
         Transform[] comics = new Transform[4];
         for (int i = 0; i < 4; i++)
         {
@@ -220,9 +162,7 @@ public class HomeStoryMapTests : GameTest
         view.comic2 = comics[1];
         view.comic3 = comics[2];
         view.comic4 = comics[3];
-        view.dialogTex = Scenes.Make("Dialog", null).transform;
-        view.dialogTex.gameObject.SetActive(false);
-        Scenes.Make("Text", view.dialogTex, typeof(TextMesh));
+        view.dialogTex = Bubble("Dialog", null);
         view.story1 = Clip("Story1");
         view.story2 = Clip("Story2");
         Scenes.Make<StoryPageManager>("StoryPageManager", null).viewController = view;

@@ -117,26 +117,17 @@ public class Level1And2Tests : GameTest
     // ---- the player's steps
 
     // From the map: a Loading screen loads the level, the page removes it, the intro plays and starts the game.
-    static void Enter(string scene, Action builder, Func<bool> introOver)
-    {
-        Host.RegisterScene(scene, builder);
-        Host.RegisterScene("MapPage", () => { });
-        UnityEngine.Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = scene;
-        Assert.True(Host.RunUntil(() => Loading.current == null, 1));
-        Assert.True(Host.RunUntil(introOver, 8));
-    }
-
     static PhotoBoothDesignManager EnterPhotoBooth()
     {
-        Enter("PhotoBoothDesign", BuildPhotoBooth, () => !PhotoBoothDesignManager.Instance.dialogController);
+        Enter("PhotoBoothDesign", BuildPhotoBooth);
+        Assert.True(Host.RunUntil(() => !PhotoBoothDesignManager.Instance.dialogController, 8));
         return PhotoBoothDesignManager.Instance;
     }
 
     static PropDesignManager EnterProps()
     {
-        Host.RegisterPrefab("IconParticle", () => new GameObject("IconParticle"));
-        Host.RegisterPrefab("ConfirmPopUp", BuildPopUp);
-        Enter("PropDesign", BuildProps, () => !PropDesignManager.Instance.dialogController);
+        Enter("PropDesign", BuildProps);
+        Assert.True(Host.RunUntil(() => !PropDesignManager.Instance.dialogController, 8));
         return PropDesignManager.Instance;
     }
 
@@ -153,11 +144,6 @@ public class Level1And2Tests : GameTest
         EventSystem.Click(c.gameObject);
     }
 
-    static Vector2 ScreenOf(Component c)
-    {
-        return Camera.main.WorldToScreenPoint(c.transform.position);
-    }
-
     // One curtain: each item dragged onto its targets in turn (three screwdriver turns per nail), then the bone up.
     static void HangSide(HangCurtainViewController hang, Transform bar, Transform bone)
     {
@@ -167,7 +153,7 @@ public class Level1And2Tests : GameTest
             foreach (Collider2D target in tool.targets.ToArray())
             {
                 Assert.True(Host.RunUntil(() => tool.drager.isActiveAndEnabled && tool.GetComponentInChildren<Image>().enabled, 4), item);
-                EventSystem.Drag(tool.gameObject, Vector2.zero, ScreenOf(target), 2);
+                EventSystem.Drag(tool.gameObject, Vector2.zero, Px(target), 2);
                 for (int i = 0; item == "Item3" && i < 3; i++)
                 {
                     Tap(hang.screwdriver);
@@ -175,7 +161,7 @@ public class Level1And2Tests : GameTest
                 Assert.True(Host.RunUntil(() => !hang.screwdriver.gameObject.activeSelf, 2));
             }
         }
-        Vector2 at = ScreenOf(bone);
+        Vector2 at = Px(bone);
         EventSystem.Drag(bone.gameObject, at, at + new Vector2(0, 150), 5);
     }
 
@@ -184,11 +170,11 @@ public class Level1And2Tests : GameTest
     {
         SpriteDrag drag = tool.GetComponent<SpriteDrag>();
         Assert.True(Host.RunUntil(() => drag.isActiveAndEnabled, 3), tool.name);
-        Host.SetMouse(ScreenOf(tool), true);
+        Host.SetMouse(Px(tool), true);
         Host.Step();
-        Host.SetMouse(ScreenOf(piece), true);
+        Host.SetMouse(Px(piece), true);
         Assert.True(Host.RunUntil(done, 6), piece.name);
-        Host.SetMouse(ScreenOf(piece), false);
+        Host.SetMouse(Px(piece), false);
         Host.Step();
     }
 
@@ -223,38 +209,6 @@ public class Level1And2Tests : GameTest
 
     // ---- the scenes: only what the scripts look up
 
-    static RectTransform Panel(string name, Transform parent)
-    {
-        return (RectTransform)Scenes.Make(name, parent, typeof(RectTransform)).transform;
-    }
-
-    // A bar with its own canvas and raycaster, as the UI controllers switch them.
-    static RectTransform Bar(string name, Transform parent)
-    {
-        return (RectTransform)Scenes.Make(name, parent, typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster)).transform;
-    }
-
-    static Button Btn(string name, Transform parent, UnityAction onClick)
-    {
-        Button b = Scenes.Make<Button>(name, parent, typeof(Image));
-        b.onClick.AddListener(onClick);
-        return b;
-    }
-
-    // A set of toggle icons in one group; each ToolIconButton calls pick with its own string.
-    static RectTransform Icons(string name, Transform parent, UnityAction<string> pick, params string[] ids)
-    {
-        RectTransform set = Panel(name, parent);
-        ToggleGroup group = set.gameObject.AddComponent<ToggleGroup>();
-        foreach (string id in ids)
-        {
-            GameObject icon = Scenes.Make(id, set, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
-            icon.GetComponent<Toggle>().group = group;
-            icon.GetComponent<ToolIconButton>().onClickEvent.AddListener(() => pick(id));
-        }
-        return set;
-    }
-
     static GameObject At(string name, Transform parent, float x, float y, params Type[] types)
     {
         GameObject go = Scenes.Make(name, parent, types);
@@ -262,26 +216,14 @@ public class Level1And2Tests : GameTest
         return go;
     }
 
-    // The intro: a mask on the canvas, the character with its animator, the bubble with its text.
-    static (GameObject, Image, Transform, Transform) Intro(Transform canvas)
-    {
-        GameObject go = Scenes.Make("Dialog", null);
-        Transform jasmine = Scenes.Make("Jasmine", null).transform;
-        Scenes.Make("armature", jasmine, typeof(Animator));
-        Transform bubble = Scenes.Make("Bubble", null).transform;
-        Scenes.Make("Text", bubble, typeof(TextMesh));
-        bubble.gameObject.SetActive(false);
-        return (go, Scenes.Make<Image>("DialogMask", canvas), jasmine, bubble);
-    }
-
     static void BuildPhotoBooth()
     {
         Transform canvas = Scenes.BuildStage();
         PhotoBoothDesignManager m = Scenes.Make<PhotoBoothDesignManager>("Manager", null);
         m.mask = Scenes.Make<Image>("Mask", canvas);
-        var (dialog, mask, jasmine, bubble) = Intro(canvas);
-        m.dialogController = dialog.AddComponent<PhotoBoothDesignDialogController>();
-        (m.dialogController.mask, m.dialogController.jasmine, m.dialogController.dialog) = (mask, jasmine, bubble);
+        // The intro: a mask on the canvas, the character with its animator, the bubble with its text.
+        PhotoBoothDesignDialogController d = m.dialogController = Scenes.Make<PhotoBoothDesignDialogController>("Dialog", null);
+        (d.mask, d.jasmine, d.dialog) = (Scenes.Make<Image>("DialogMask", canvas), Figure("Jasmine", null), Bubble("Bubble", null));
 
         PhotoBoothDesignViewController view = m.viewController = Scenes.Make<PhotoBoothDesignViewController>("View", null);
         view.anchorLeftContent = Scenes.Make("Left", view.transform).transform;
@@ -294,17 +236,17 @@ public class Level1And2Tests : GameTest
         ui.firstIconBar = Bar("FirstBar", canvas);
         ui.secondIconBar = Bar("SecondBar", canvas);
         Btn("Back", ui.secondIconBar, ui.HideSecondBar);
-        ui.secondContent = Panel("Content", ui.secondIconBar);
-        UnityAction<string>[] change = { view.ChangePb1, view.ChangePb2, view.ChangePb3, view.ChangePb4, view.ChangePb5, view.ChangePb6 };
+        ui.secondContent = Rect("Content", ui.secondIconBar);
+        Action<string>[] change = { view.ChangePb1, view.ChangePb2, view.ChangePb3, view.ChangePb4, view.ChangePb5, view.ChangePb6 };
         RectTransform[] sets = new RectTransform[6];
         for (int i = 0; i < 6; i++)
         {
-            RectTransform set = sets[i] = Icons("Pb" + (i + 1), ui.transform, change[i], "1", "2", "3");
+            RectTransform set = sets[i] = Icons("Pb" + (i + 1), ui.transform, change[i], true, "1", "2", "3");
             Btn("Set" + (i + 1), ui.firstIconBar, () => ui.ShowSecondIconBar(set));
         }
         (ui.pb1Icons, ui.pb2Icons, ui.pb3Icons, ui.pb4Icons, ui.pb5Icons, ui.pb6Icons) = (sets[0], sets[1], sets[2], sets[3], sets[4], sets[5]);
-        ui.bottomBarLeft = Panel("BottomLeft", canvas);
-        ui.bottomBarRight = Panel("BottomRight", canvas);
+        ui.bottomBarLeft = Rect("BottomLeft", canvas);
+        ui.bottomBarRight = Rect("BottomRight", canvas);
 
         HangCurtainViewController hang = m.hangViewController = Scenes.Make<HangCurtainViewController>("Hang", null);
         hang.content = Scenes.Make("Content", hang.transform).transform;
@@ -360,9 +302,8 @@ public class Level1And2Tests : GameTest
         Transform canvas = Scenes.BuildStage();
         PropDesignManager m = Scenes.Make<PropDesignManager>("Manager", null);
         m.mask = Scenes.Make<Image>("Mask", canvas);
-        var (dialog, mask, jasmine, bubble) = Intro(canvas);
-        m.dialogController = dialog.AddComponent<PropDesignDialogController>();
-        (m.dialogController.mask, m.dialogController.jasmine, m.dialogController.dialog) = (mask, jasmine, bubble);
+        PropDesignDialogController d = m.dialogController = Scenes.Make<PropDesignDialogController>("Dialog", null);
+        (d.mask, d.jasmine, d.dialog) = (Scenes.Make<Image>("DialogMask", canvas), Figure("Jasmine", null), Bubble("Bubble", null));
 
         // Pieces at least 2 apart, so a tool held on one touches no other; the tools wait 4 to the right.
         PropDesignViewController view = m.viewController = Scenes.Make<PropDesignViewController>("View", null);
@@ -394,13 +335,13 @@ public class Level1And2Tests : GameTest
         PropDesignUIController ui = m.uiController = Scenes.Make<PropDesignUIController>("UI", canvas);
         ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);
         ui.firstIconBar = Bar("FirstBar", canvas);
-        ui.firstContent = Panel("Content", ui.firstIconBar);
+        ui.firstContent = Rect("Content", ui.firstIconBar);
         ui.secondIconBar = Bar("SecondBar", canvas);
         Btn("BtnBack", ui.secondIconBar, () => ui.HideSecondBar(true));
-        ui.secondContent = Panel("Content", ui.secondIconBar);
-        ui.photoboothIcons = Icons("Styles", ui.transform, view.ChangeStyle, "1", "2");
-        ui.shimmeringIcons = Icons("Colors", ui.transform, view.ChangeColor, "1", "2");
-        ui.woodIcons = Icons("Sticks", ui.transform, view.ShowStick, "3");
+        ui.secondContent = Rect("Content", ui.secondIconBar);
+        ui.photoboothIcons = Icons("Styles", ui.transform, view.ChangeStyle, true, "1", "2");
+        ui.shimmeringIcons = Icons("Colors", ui.transform, view.ChangeColor, true, "1", "2");
+        ui.woodIcons = Icons("Sticks", ui.transform, view.ShowStick, true, "3");
         UnityAction[] steps = { () => ui.ShowSecondIconBar(ui.photoboothIcons), () => ui.ShowSecondIconBar(ui.shimmeringIcons), view.ShowGlue, () => ui.ShowSecondIconBar(ui.woodIcons) };
         for (int i = 0; i < 4; i++)
         {
@@ -425,16 +366,5 @@ public class Level1And2Tests : GameTest
         trigger.OnHover.AddListener(hover);
         go.SetActive(false);
         return go.GetComponent<Animator>();
-    }
-
-    static GameObject BuildPopUp()
-    {
-        ConfirmPopUpController popup = Scenes.Make<ConfirmPopUpController>("ConfirmPopUp", null, typeof(RectTransform));
-        popup.mask = Scenes.Make<Image>("Mask", popup.transform);
-        popup.container = Panel("Container", popup.transform);
-        popup.txtInfo = Scenes.Make<Text>("Info", popup.container);
-        Btn("Yes", popup.container, popup.OnClickYES);
-        Btn("No", popup.container, popup.OnClickNO);
-        return popup.gameObject;
     }
 }

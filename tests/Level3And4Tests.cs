@@ -200,7 +200,7 @@ public class Level3And4Tests : GameTest
             Assert.Equal(look[1] == "ChangeHair" ? "1" : "0", GameManager.Instance.hairIndex);
             if (look[2] != null)
             {
-                Tap(Bar(m, look).Find("Cancel"));
+                Tap(Category(m, look).Find("Cancel"));
                 Assert.False(sr.sprite);
             }
             Tap(ui.secondIconBar.Find("Back"));
@@ -236,20 +236,11 @@ public class Level3And4Tests : GameTest
         Assert.Equal("Module4/eyelash/eyelash_1.png", saved.eyelash.sprite.texture.name);
     }
 
-    // Loads the scene through the Loading prefab, as the map does, until Loading is removed.
-    static void Open(string scene, Action build)
-    {
-        Host.RegisterScene(scene, build);
-        Host.RegisterScene("MapPage", () => { });
-        UnityEngine.Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = scene;
-        Assert.True(Host.RunUntil(() => Loading.current == null, 1));
-    }
-
     // Level 3 up to the countdown: dialogue, then the tip pop-up closed by the player.
     static DiyEyeShadowManager StartHunt()
     {
         RegisterPopUps();
-        Open(UnlockManager.Level3, BuildEyeShadow);
+        Enter(UnlockManager.Level3, BuildEyeShadow);
         DiyEyeShadowManager m = DiyEyeShadowManager.Instance;
         Assert.Equal("dailycare1.0_core_diy_eyeshadow", ModuleManager.Instance.entered.Last().name);
         Host.Run(2);
@@ -289,17 +280,6 @@ public class Level3And4Tests : GameTest
         return h.GetComponentsInChildren<Collider2D>().Select(c => c.transform).ToArray();
     }
 
-    static Vector2 Px(Transform t) { return Camera.main.WorldToScreenPoint(t.position); }
-
-    // A press and release on a sprite, one frame each.
-    static void Press(Transform t)
-    {
-        Host.SetMouse(Px(t), true);
-        Host.Step();
-        Host.SetMouse(Px(t), false);
-        Host.Step();
-    }
-
     static bool Ready(Transform tool) { return tool.GetComponent<Collider2D>().isActiveAndEnabled; }
 
     // Stirs until the tool is done (500 moves of 0.2 leave float progress just under 100, so one more).
@@ -317,7 +297,7 @@ public class Level3And4Tests : GameTest
 
     static MakeupManager OpenMakeup()
     {
-        Open(UnlockManager.Level4, BuildMakeup);
+        Enter(UnlockManager.Level4, BuildMakeup);
         MakeupManager m = MakeupManager.Instance;
         Assert.Equal("dailycare1.0_core_makeup", ModuleManager.Instance.entered.Last().name);
         Assert.False(m.viewController.jamsime.gameObject.activeSelf);
@@ -328,7 +308,7 @@ public class Level3And4Tests : GameTest
         return m;
     }
 
-    static Transform Bar(MakeupManager m, string[] look)
+    static Transform Category(MakeupManager m, string[] look)
     {
         return (Transform)typeof(MakeupUIController).GetField(look[0]).GetValue(m.uiController);
     }
@@ -337,39 +317,12 @@ public class Level3And4Tests : GameTest
     static SpriteRenderer Pick(MakeupManager m, string[] look)
     {
         Tap(m.uiController.firstIconBar.Find(look[0]));
-        Tap(Bar(m, look).Find("Item1"));
+        Tap(Category(m, look).Find("Item1"));
         Host.Step();
         BodyPart part = m.viewController.jamsime.GetComponentInChildren<BodyPart>();
         SpriteRenderer sr = (SpriteRenderer)typeof(BodyPart).GetField(look[3]).GetValue(part);
         Assert.Equal("Module4/" + look[4] + ".png", sr.sprite.texture.name);
         return sr;
-    }
-
-    static RectTransform Rect(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = Scenes.Make(name, parent, typeof(RectTransform));
-        foreach (Type t in components)
-        {
-            go.AddComponent(t);
-        }
-        return (RectTransform)go.transform;
-    }
-
-    static Button Btn(string name, Transform parent, UnityAction click)
-    {
-        Button b = Scenes.Make<Button>(name, parent, typeof(Image));
-        b.onClick.AddListener(click);
-        return b;
-    }
-
-    static ToolIconButton Icon(string name, Transform parent, UnityAction click)
-    {
-        ToolIconButton icon = Scenes.Make<ToolIconButton>(name, parent, typeof(Image), typeof(Toggle));
-        if (click != null)
-        {
-            icon.onClickEvent.AddListener(click);
-        }
-        return icon;
     }
 
     static SpriteRenderer Sr(string name, Transform parent) { return Scenes.Make<SpriteRenderer>(name, parent); }
@@ -380,39 +333,10 @@ public class Level3And4Tests : GameTest
         return t;
     }
 
-    // The intro's Jasmine (with her animator) and speech bubble (with its text).
-    static Transform[] Dialog(Transform root)
-    {
-        Transform jasmine = Scenes.Make("Jasmine", root).transform, bubble = Scenes.Make("Bubble", root).transform;
-        Scenes.Make("Armature", jasmine, typeof(Animator));
-        Scenes.Make("Text", bubble, typeof(TextMesh));
-        return new[] { jasmine, Hidden(bubble) };
-    }
-
     static void RegisterPopUps()
     {
-        Host.RegisterPrefab("GameTipAlertPop", () =>
-        {
-            GameTipAlertPopController pop = Scenes.Make<GameTipAlertPopController>("GameTipAlertPop", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = Rect("Container", pop.transform);
-            pop.word = Scenes.Make<Text>("Word", pop.container);
-            Btn("Close", pop.container, pop.OnClickClose);
-            return pop.gameObject;
-        });
-        Host.RegisterPrefab("ConfirmPopUp", () =>
-        {
-            ConfirmPopUpController pop = Scenes.Make<ConfirmPopUpController>("ConfirmPopUp", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = Rect("Container", pop.transform);
-            pop.txtInfo = Scenes.Make<Text>("Info", pop.container);
-            Btn("Yes", pop.container, pop.OnClickYES);
-            Btn("No", pop.container, pop.OnClickNO);
-            return pop.gameObject;
-        });
         Host.RegisterPrefab("CountDown", () => Scenes.Make("CountDown", null, typeof(RectTransform), typeof(DialogAnimController)));
         Host.RegisterPrefab("PausePopUp", () => Scenes.Make("Button", Rect("PausePopUp", null), typeof(Image), typeof(Button)).transform.parent.gameObject);
-        Host.RegisterPrefab("IconParticle", () => Scenes.Make("IconParticle", null, typeof(ParticleSystem)));
     }
 
     static void BuildEyeShadow()
@@ -422,9 +346,8 @@ public class Level3And4Tests : GameTest
         m.mask = Scenes.Make<Image>("Mask", canvas);
         DiyEyeShadowDialogController d = m.dialogController = Scenes.Make<DiyEyeShadowDialogController>("Dialog", null);
         d.mask = m.mask;
-        Transform[] parts = Dialog(d.transform);
-        d.jasmine = parts[0];
-        d.dialog = parts[1];
+        d.jasmine = Figure("Jasmine", d.transform);
+        d.dialog = Bubble("Bubble", d.transform);
 
         DiyEyeShadowUIController ui = m.uiController = Scenes.Make<DiyEyeShadowUIController>("UI", canvas, typeof(RectTransform));
         ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);
@@ -434,9 +357,9 @@ public class Level3And4Tests : GameTest
         ui.progressBar.fill = Rect("Fill", ui.progressBar.transform);
         Scenes.Make("Particle", ui.progressBar.transform, typeof(ParticleSystem));
         ui.bottomBar = Rect("BottomBar", canvas);
-        ui.firstIconBar = Rect("FirstBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
+        ui.firstIconBar = Bar("FirstBar", canvas);
         ui.firstContent = Rect("Content", ui.firstIconBar);
-        ui.secondIconBar = Rect("SecondBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
+        ui.secondIconBar = Bar("SecondBar", canvas);
         ui.secondContent = Rect("Content", ui.secondIconBar);
         ui.shimmeringIcons = Rect("Shimmering", ui.transform);
 
@@ -536,9 +459,8 @@ public class Level3And4Tests : GameTest
         MakeupManager m = Scenes.Make<MakeupManager>("Manager", null);
         MakeupDialogController d = m.dialogController = Scenes.Make<MakeupDialogController>("Dialog", null);
         d.mask = Scenes.Make<Image>("Mask", canvas);
-        Transform[] parts = Dialog(d.transform);
-        d.jasmine = parts[0];
-        d.dialog = parts[1];
+        d.jasmine = Figure("Jasmine", d.transform);
+        d.dialog = Bubble("Bubble", d.transform);
 
         // Jasmine: every BodyPart renderer on a base layer of its own, and the particles.
         MakeupViewController v = m.viewController = Scenes.Make<MakeupViewController>("View", null);
@@ -556,8 +478,8 @@ public class Level3And4Tests : GameTest
 
         MakeupUIController ui = m.uiController = Scenes.Make<MakeupUIController>("UI", canvas, typeof(RectTransform));
         ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);
-        ui.firstIconBar = Rect("FirstBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
-        ui.secondIconBar = Rect("SecondBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
+        ui.firstIconBar = Bar("FirstBar", canvas);
+        ui.secondIconBar = Bar("SecondBar", canvas);
         ui.secondContent = Rect("Content", ui.secondIconBar);
         Btn("Back", ui.secondIconBar, ui.HideSecondBar);
         ui.diyEyeshadowTemplate = Rect("Template", ui.transform);

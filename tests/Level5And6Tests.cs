@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -171,9 +172,9 @@ public class Level5And6Tests : GameTest
         Assert.True(sticker.GetComponent<SpriteDrag>().enabled && dv.rotateScaleBtn.enabled && Input.multiTouchEnabled);
         Assert.Single(sticker);
         // Clicks select the photo, then the sticker (which sits at the screen centre).
-        Tap(700, 400);
+        Press(new Vector2(700, 400));
         Assert.Same(dv.photo.GetComponent<BoxCollider2D>(), dv.rotateScaleBtn.col);
-        Tap(640, 360);
+        Press(new Vector2(640, 360));
         Assert.Same(sticker.GetComponent<BoxCollider2D>(), dv.rotateScaleBtn.col);
         EventSystem.Drag(sticker.gameObject, new Vector2(640, 360), new Vector2(712, 380), 4);
         Assert.True(sticker);
@@ -189,7 +190,7 @@ public class Level5And6Tests : GameTest
         // That lift selected the photo; its drag stays inside its zone.
         EventSystem.Drag(dv.photo.gameObject, new Vector2(560, 330), new Vector2(900, 330), 3);
         Assert.Equal(new Vector3(1, 0, 0), dv.photo.transform.localPosition);
-        Tap(640, 650);
+        Press(new Vector2(640, 650));
         Assert.False(dv.rotateScaleBtn.enabled || Input.multiTouchEnabled || dv.photo.GetComponent<SpriteDrag>().enabled);
 
         Assert.True(EventSystem.Click(ui.buttonBack.gameObject));
@@ -238,14 +239,6 @@ public class Level5And6Tests : GameTest
     [Fact]
     public void APinchPastTheScaleLimitIsDroppedAndTheTwentySecondStickerShowsTheTip()
     {
-        Host.RegisterPrefab("GameTipAlertPop", () =>
-        {
-            GameTipAlertPopController pop = Scenes.Make<GameTipAlertPopController>("GameTipAlertPop", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = (RectTransform)Scenes.Make("Container", pop.transform, typeof(RectTransform)).transform;
-            pop.word = Scenes.Make<Text>("Word", pop.container);
-            return pop.gameObject;
-        });
         PhotoManager pm = EnterPhoto();
         Shoot(pm);
         RectTransform icons = pm.uiController.decoraIcons;
@@ -280,24 +273,17 @@ public class Level5And6Tests : GameTest
         return r.sprite ? r.sprite.texture.name : null;
     }
 
-    static void Enter(string scene, Action build)
-    {
-        Host.RegisterScene(scene, build);
-        UnityEngine.Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = scene;
-        Assert.True(Host.RunUntil(() => Loading.current == null, 2));
-    }
-
     static DressupManager EnterDressup()
     {
         DressupManager m = null;
-        Enter(UnlockManager.Level5, () => m = BuildDressup());
+        Enter(UnlockManager.Level5, () => m = BuildDressup(), 2);
         return m;
     }
 
     static PhotoManager EnterPhoto()
     {
         PhotoManager pm = null;
-        Enter(UnlockManager.Level6, () => pm = BuildPhoto());
+        Enter(UnlockManager.Level6, () => pm = BuildPhoto(), 2);
         return pm;
     }
 
@@ -327,14 +313,6 @@ public class Level5And6Tests : GameTest
     {
         Assert.True(EventSystem.Click(list.GetChild(n - 1).gameObject));
         Host.Run(0.2f);
-    }
-
-    static void Tap(float x, float y)
-    {
-        Host.SetMouse(new Vector2(x, y), true);
-        Host.Step();
-        Host.SetMouse(new Vector2(x, y), false);
-        Host.Step();
     }
 
     /// <summary>One frame of fingers on the screen; the first also drives the mouse, as Unity simulates it from touches.</summary>
@@ -391,55 +369,20 @@ public class Level5And6Tests : GameTest
         }
     }
 
-    static Transform Figure(string name, Transform parent)
-    {
-        Transform t = Scenes.Make(name, parent).transform;
-        Scenes.Make(name + "Body", t, typeof(Animator));
-        return t;
-    }
-
-    static Button Button(string name, Transform parent, UnityAction click)
-    {
-        Button b = Scenes.Make<Button>(name, parent, typeof(Image));
-        b.onClick.AddListener(click);
-        return b;
-    }
-
-    /// <summary>An icon bar: a nested canvas with its own raycaster.</summary>
-    static RectTransform Bar(string name, Transform canvas)
-    {
-        return (RectTransform)Scenes.Make(name, canvas, typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster)).transform;
-    }
-
     /// <summary>The second bar's content and its close button; the bar starts put away.</summary>
     static RectTransform Content(RectTransform secondBar, UnityAction close)
     {
-        Button("Close", secondBar, close);
+        Btn("Close", secondBar, close);
         secondBar.gameObject.SetActive(false);
-        return (RectTransform)Scenes.Make("Content", secondBar, typeof(RectTransform)).transform;
+        return Rect("Content", secondBar);
     }
 
     /// <summary>An icon list under the UI controller, opened by a first-bar button: icon n calls change("n").</summary>
     static RectTransform List(Component ui, RectTransform firstBar, Action<RectTransform> show, string name, int count, Action<string> change, bool toggles = true)
     {
-        RectTransform list = (RectTransform)Scenes.Make(name, ui.transform, typeof(RectTransform), typeof(ToggleGroup)).transform;
-        for (int i = 1; i <= count; i++)
-        {
-            string n = i.ToString();
-            ToolIconButton icon = Scenes.Make<ToolIconButton>("Item" + n, list, toggles ? new[] { typeof(Image), typeof(Toggle) } : new[] { typeof(Image) });
-            if (toggles)
-            {
-                icon.GetComponent<Toggle>().group = list.GetComponent<ToggleGroup>();
-            }
-            icon.onClickEvent.AddListener(() => change(n));
-        }
-        Button(name, firstBar, () => show(list));
+        RectTransform list = Icons(name, ui.transform, change, toggles, Enumerable.Range(1, count).Select(i => i.ToString()).ToArray());
+        Btn(name, firstBar, () => show(list));
         return list;
-    }
-
-    static void Extra(RectTransform list, string name, UnityAction click)
-    {
-        Scenes.Make<ToolIconButton>(name, list, typeof(Image)).onClickEvent.AddListener(click);
     }
 
     static DressupManager BuildDressup()
@@ -460,7 +403,7 @@ public class Level5And6Tests : GameTest
         ui.firstIconBar = Bar("FirstBar", canvas);
         ui.secondIconBar = Bar("SecondBar", canvas);
         ui.secondContent = Content(ui.secondIconBar, ui.HideSecondBar);
-        ui.buttonFinish = Button("Finish", canvas, ui.OnClickFinish);
+        ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);
         ui.diyPropIconPrefab = (RectTransform)Host.RegisterPrefab("DiyPropIcon", () =>
         {
             GameObject icon = Scenes.Make("DiyPropIcon", null, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
@@ -479,11 +422,11 @@ public class Level5And6Tests : GameTest
         ui.dressTopIcons = list("Tops", 1, view.ChangeTopCloth);
         ui.dressBottomIcons = list("Bottoms", 2, view.ChangeBottomCloth);
         ui.skirIcons = list("Skirts", 3, view.ChangeSkirt);
-        Extra(ui.propIcons, "None", view.CancelPropSelected);
-        Extra(ui.headwearIcons, "None", view.CancelHeadwear);
-        Extra(ui.earringsIcons, "None", view.CancelEarrings);
-        Extra(ui.nectlaceIcons, "None", view.CancelNecklace);
-        Extra(ui.handwearIcons, "None", view.CancelHandwear);
+        Icon("None", ui.propIcons, view.CancelPropSelected, false);
+        Icon("None", ui.headwearIcons, view.CancelHeadwear, false);
+        Icon("None", ui.earringsIcons, view.CancelEarrings, false);
+        Icon("None", ui.nectlaceIcons, view.CancelNecklace, false);
+        Icon("None", ui.handwearIcons, view.CancelHandwear, false);
         return m;
     }
 
@@ -517,9 +460,9 @@ public class Level5And6Tests : GameTest
         ui.firstIconBar = Bar("FirstBar", canvas);
         ui.secondIconBar = Bar("SecondBar", canvas);
         ui.secondContent = Content(ui.secondIconBar, ui.HideSecondBar);
-        ui.buttonFinish = Button("Finish", canvas, ui.OnClickFinish);
-        ui.buttonBack = Button("Back", canvas, ui.OnBack);
-        ui.buttonCamera = Button("Camera", canvas, ui.OnCamera);
+        ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);
+        ui.buttonBack = Btn("Back", canvas, ui.OnBack);
+        ui.buttonCamera = Btn("Camera", canvas, ui.OnCamera);
         Scenes.Make("Image", ui.buttonCamera.transform, typeof(Image));
         Scenes.Make("photo", ui.buttonCamera.transform, typeof(Image));
         Scenes.Make("Flash", ui.buttonCamera.transform, typeof(Animator));
@@ -527,7 +470,7 @@ public class Level5And6Tests : GameTest
         ui.mask = Scenes.Make<Image>("Shutter", canvas);
         ui.mask.gameObject.SetActive(false);
         ui.penIcons = List(ui, ui.firstIconBar, ui.ShowSecondIconBar, "Pens", 3, dv.ChangePenColor);
-        Extra(ui.penIcons, "Eraser", dv.SetEarse);
+        Icon("Eraser", ui.penIcons, dv.SetEarse, false);
         ui.frameIcons = List(ui, ui.firstIconBar, ui.ShowSecondIconBar, "Frames", 2, dv.ChangeFrame);
         ui.decoraIcons = List(ui, ui.firstIconBar, ui.ShowSecondIconBar, "Stickers", 1, n => dv.AddStickers(int.Parse(n)), false);
         return pm;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static HomeStoryMapTests;
 using Object = UnityEngine.Object;
 
 public class MapAndComponentTests : GameTest
@@ -16,8 +15,7 @@ public class MapAndComponentTests : GameTest
         Scenes.BuildStage();
         MapViewController view = Scenes.Make<MapViewController>("Map", null, typeof(SpriteLayerInputManager));
         view.menuContainer = Scenes.Make("Menus", null, typeof(Animator)).transform;
-        view.jasmine = Scenes.Make("Jasmine", null);
-        Scenes.Make("Default", view.jasmine.transform, typeof(Animator));
+        view.jasmine = Figure("Jasmine", null).gameObject;
         view.flashLight = Scenes.Make("FlashLight", null).transform;
         view.menus = new Transform[6];
         view.menuMats = new Material[6];
@@ -30,16 +28,6 @@ public class MapAndComponentTests : GameTest
         }
         Scenes.Make<MapPageManager>("MapPageManager", null).viewController = view;
         return view;
-    }
-
-    // A press and release on the sprite under t, one frame each.
-    static void Tap(Transform t)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(t.position);
-        Host.SetMouse(p, true);
-        Host.Step();
-        Host.SetMouse(p, false);
-        Host.Step();
     }
 
     static bool Clickable(Transform menu) { return menu.GetComponent<Collider2D>().enabled; }
@@ -61,7 +49,7 @@ public class MapAndComponentTests : GameTest
         Assert.Equal(("dailycare1.0_map", true), ModuleManager.Instance.entered.Last());
         Assert.All(view.menuMats, m => Assert.Equal(Color.white, m.color));
         Transform btn = view.menus[module - 1];
-        Tap(btn);
+        Press(btn);
         Assert.Equal(scene, Loading.current.nextScene);
         Assert.DoesNotContain(view.menus, Clickable);
         Assert.True(view.menuContainer.GetComponent<Animator>() == null);
@@ -87,7 +75,7 @@ public class MapAndComponentTests : GameTest
         }
         Assert.Equal(0, view.menus[0].GetComponentInChildren<ParticleSystem>().playCount);
         Assert.Equal("jasmine_standby_breath", view.jasmine.GetComponentInChildren<Animator>().currentState);
-        Tap(view.menus[1]);
+        Press(view.menus[1]);
         Assert.Null(Loading.current);
     }
 
@@ -96,8 +84,7 @@ public class MapAndComponentTests : GameTest
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 6);
         BasePageManager.sharedData["UnlockedMap"] = 6;
-        GameObject saved = new GameObject("jasmine");
-        Scenes.Make("Dressed", saved.transform, typeof(Animator));
+        GameObject saved = Figure("jasmine", null).gameObject;
         saved.SetActive(false);
         Object.DontDestroyOnLoad(saved);
         GameManager.Instance.savedJasmine = saved;
@@ -111,21 +98,20 @@ public class MapAndComponentTests : GameTest
         Assert.Equal("jasmine(Clone)", view.jasmine.transform.GetChild(0).name);
         Assert.Equal(1, view.jasmine.transform.childCount);
         Assert.Equal("jasmine_standby_breath", view.jasmine.GetComponentInChildren<Animator>().currentState);
-        Tap(level6);
+        Press(level6);
         Assert.Null(Loading.current);
 
         Host.Run(0.7f);
         Assert.Equal(Color.white, view.menuMats[5].color);
         Assert.Equal(1, level6.GetComponentInChildren<ParticleSystem>().playCount);
         Assert.Equal(new[] { "UI/congratulations" }, Played());
-        Tap(level6);
+        Press(level6);
         Assert.Equal("PhotoPage", Loading.current.nextScene);
     }
 
     [Fact]
     public void RateUsShowsAfterAFinishedLevelOnlyOnce()
     {
-        RegisterRateUs();
         for (int visit = 0; visit < 2; visit++)
         {
             BasePageManager.sharedData["LevelComplete"] = true;
@@ -141,14 +127,10 @@ public class MapAndComponentTests : GameTest
     [Fact]
     public void BackToMapAsksAndLoadsTheMapOnlyOnYes()
     {
-        Host.RegisterPrefab("BackMapAlertPop", () =>
+        PopUp<BackMapAlertPopController>("BackMapAlertPop", (pop, c) =>
         {
-            BackMapAlertPopController prefab = Scenes.Make<BackMapAlertPopController>("BackMapAlertPop", null, typeof(RectTransform));
-            prefab.mask = Scenes.Make<Image>("Mask", prefab.transform);
-            prefab.container = Box("Container", prefab.transform);
-            Btn("Yes", prefab.container, prefab.OnClickYES);
-            Btn("No", prefab.container, prefab.OnClickNO);
-            return prefab.gameObject;
+            Btn("Yes", c, pop.OnClickYES);
+            Btn("No", c, pop.OnClickNO);
         });
         bool map = false;
         Host.RegisterScene("MapPage", () => map = true);
@@ -203,16 +185,6 @@ public class MapAndComponentTests : GameTest
     [Fact]
     public void TipShowsItsTextCallsBackAfterClosingAndGoesAndBlockLayerGoesAfterItsDelay()
     {
-        Host.RegisterPrefab("GameTipAlertPop", () =>
-        {
-            GameTipAlertPopController prefab = Scenes.Make<GameTipAlertPopController>("GameTipAlertPop", null, typeof(RectTransform));
-            prefab.mask = Scenes.Make<Image>("Mask", prefab.transform);
-            prefab.container = Box("Container", prefab.transform);
-            prefab.word = Scenes.Make<Text>("Word", prefab.container);
-            Btn("Close", prefab.container, prefab.OnClickClose);
-            return prefab.gameObject;
-        });
-        Host.RegisterPrefab("BlockLayer", () => Scenes.Make("BlockLayer", null, typeof(BlockLayer)));
         Load("EyeShadowDesign", () => Scenes.BuildStage());
         bool called = false;
         GameTipAlertPopController tip = GameTipAlertPopController.CreateAlert();

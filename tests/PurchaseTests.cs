@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -17,52 +16,20 @@ public class PurchaseTests : GameTest
 
     public PurchaseTests()
     {
-        Host.RegisterPrefab("IapPopUp", () =>
+        PopUp<IapPopUp>("IapPopUp", (pop, c) =>
         {
-            IapPopUp pop = Scenes.Make<IapPopUp>("IapPopUp", null, typeof(RectTransform));
-            pop.mask = Scenes.Make<Image>("Mask", pop.transform);
-            pop.container = Scenes.Make("Container", pop.transform, typeof(RectTransform)).transform;
-            pop.p1 = Scenes.Make<Image>("P1", pop.container).transform;
-            pop.p2 = Scenes.Make<Image>("P2", pop.container).transform;
+            pop.p1 = Scenes.Make<Image>("P1", c).transform;
+            pop.p2 = Scenes.Make<Image>("P2", c).transform;
             pop.btn1 = Btn("Btn1", pop.p1, pop.OnClickGetFullVersion).transform;
             pop.btn2 = Btn("Btn2", pop.p2, pop.OnClickGetAllContent).transform;
-            Btn("BtnRestore", pop.container, pop.OnClickRestore);
-            pop.btnClose = Btn("BtnClose", pop.container, pop.OnClickClose);
-            return pop.gameObject;
+            Btn("BtnRestore", c, pop.OnClickRestore);
+            pop.btnClose = Btn("BtnClose", c, pop.OnClickClose);
         });
-        Host.RegisterPrefab("BlockLayer", () => Scenes.Make("BlockLayer", null, typeof(Canvas), typeof(GraphicRaycaster), typeof(Image), typeof(BlockLayer)));
-        Host.RegisterPrefab("VideoAlert", () =>
+        PopUp<VideoAlert>("VideoAlert", (alert, c) =>
         {
-            VideoAlert alert = Scenes.Make<VideoAlert>("VideoAlert", null, typeof(RectTransform));
-            alert.mask = Scenes.Make<Image>("Mask", alert.transform);
-            alert.container = (RectTransform)Scenes.Make("Container", alert.transform, typeof(RectTransform)).transform;
-            Btn("BtnWatch", alert.container, alert.OnClickWatch);
-            Btn("BtnClose", alert.container, alert.OnClickClose);
-            return alert.gameObject;
+            Btn("BtnWatch", c, alert.OnClickWatch);
+            Btn("BtnClose", c, alert.OnClickClose);
         });
-        Host.RegisterPrefab("IconParticle", () => new GameObject("IconParticle", typeof(ParticleSystem)));
-    }
-
-    static Button Btn(string name, Transform parent, UnityAction onClick)
-    {
-        Button b = Scenes.Make<Button>(name, parent, typeof(Image));
-        b.onClick.AddListener(onClick);
-        return b;
-    }
-
-    // A page reached as the game reaches it: a loading screen loads it and the page removes it.
-    static void Open(string scene, Action builder)
-    {
-        Host.RegisterScene(scene, builder);
-        UnityEngine.Object.Instantiate(Resources.Load<Loading>("Loading")).nextScene = scene;
-        Assert.True(Host.RunUntil(() => Loading.current == null, 2));
-    }
-
-    static RectTransform Rect(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = Scenes.Make(name, parent, typeof(RectTransform));
-        Array.ForEach(components, t => go.AddComponent(t));
-        return (RectTransform)go.transform;
     }
 
     // The photo booth page: its intro dialog, the icon bars, and locked tools in sets 1 and 2.
@@ -70,8 +37,8 @@ public class PurchaseTests : GameTest
     {
         Transform canvas = Scenes.BuildStage();
         PhotoBoothDesignUIController ui = Scenes.Make<PhotoBoothDesignUIController>("UI", canvas, typeof(RectTransform));
-        ui.firstIconBar = Rect("FirstIconBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
-        ui.secondIconBar = Rect("SecondIconBar", canvas, typeof(Canvas), typeof(GraphicRaycaster));
+        ui.firstIconBar = Bar("FirstIconBar", canvas);
+        ui.secondIconBar = Bar("SecondIconBar", canvas);
         ui.secondContent = Rect("Content", ui.secondIconBar);
         ui.bottomBarLeft = Rect("BottomBarLeft", canvas);
         ui.bottomBarRight = Rect("BottomBarRight", canvas);
@@ -79,31 +46,24 @@ public class PurchaseTests : GameTest
         {
             typeof(PhotoBoothDesignUIController).GetField("pb" + i + "Icons").SetValue(ui, Rect("Pb" + i, ui.transform));
         }
-        Icon(ui.pb1Icons, "Iap1", Lock.Iap, true);
-        Icon(ui.pb1Icons, "Video1", Lock.Video, true).id = videoId;
-        Icon(ui.pb1Icons, "Plain1", Lock.None, false);
-        Icon(ui.pb2Icons, "Iap2", Lock.Iap, true);
+        Locked(ui.pb1Icons, "Iap1", Lock.Iap, true);
+        Locked(ui.pb1Icons, "Video1", Lock.Video, true).id = videoId;
+        Locked(ui.pb1Icons, "Plain1", Lock.None, false);
+        Locked(ui.pb2Icons, "Iap2", Lock.Iap, true);
 
         PhotoBoothDesignDialogController dialog = Scenes.Make<PhotoBoothDesignDialogController>("Dialog", canvas);
         dialog.mask = Scenes.Make<Image>("Mask", dialog.transform);
-        dialog.jasmine = Scenes.Make("Jasmine", null).transform;
-        Scenes.Make("Armature", dialog.jasmine, typeof(Animator));
-        dialog.dialog = Scenes.Make("Bubble", null).transform;
-        Scenes.Make("Text", dialog.dialog, typeof(TextMesh));
+        dialog.jasmine = Figure("Jasmine", null);
+        dialog.dialog = Bubble("Bubble", null);
         PhotoBoothDesignManager page = Scenes.Make<PhotoBoothDesignManager>("PhotoBoothDesignManager", null);
         page.uiController = ui;
         page.dialogController = dialog;
         return ui;
     }
 
-    ToolIconButton Icon(Transform bar, string name, Lock type, bool toggle)
+    ToolIconButton Locked(Transform bar, string name, Lock type, bool toggle)
     {
-        GameObject go = Scenes.Make(name, bar, typeof(Image));
-        if (toggle)
-        {
-            go.AddComponent<Toggle>();
-        }
-        ToolIconButton icon = go.AddComponent<ToolIconButton>();
+        ToolIconButton icon = Icon(name, bar, null, toggle);
         icon.id = name;
         icon.lockType = type;
         icon.iapUnlockSprite = iapSprite;
@@ -116,7 +76,7 @@ public class PurchaseTests : GameTest
     PhotoBoothDesignUIController OpenBooth(string videoId = "Video1")
     {
         PhotoBoothDesignUIController ui = null;
-        Open("PhotoBoothDesign", () => ui = BuildBooth(videoId));
+        Enter("PhotoBoothDesign", () => ui = BuildBooth(videoId), 2);
         ui.ShowSecondIconBar(ui.pb1Icons);
         Host.Run(0.6f);
         return ui;
@@ -149,7 +109,7 @@ public class PurchaseTests : GameTest
     {
         Host.RegisterAsset("UI/pop_up_close", AudioClip.Create("close", 4410, 1, 44100, false));
         HomePageManager home = null;
-        Open("HomePage", () => home = Scenes.BuildHome());
+        Enter("HomePage", () => home = Scenes.BuildHome(), 2);
         int unlocks = 0;
         Messenger.AddListener(GameManager.EVENT_UNLOCK_CONTENT, () => unlocks++);
         PluginManager store = PluginManager.Instance;

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
-        public int GetInstanceID() { return m_id; }
-
         internal void NewId() { m_id = ++s_nextId; destroyed = false; }
 
         public override string ToString() { return name; }
@@ -331,7 +329,7 @@ namespace UnityEngine
                 {
                     if (c is MonoBehaviour && c)
                     {
-                        received |= Host.Call((MonoBehaviour)c, method, value, true);
+                        received |= Host.Call((MonoBehaviour)c, method, value);
                     }
                 }
             }
@@ -479,7 +477,7 @@ namespace UnityEngine
                 m_enabled = value;
                 if (this is MonoBehaviour && gameObject.activeInHierarchy && ((MonoBehaviour)this).awoken)
                 {
-                    Host.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null, false);
+                    Host.Call((MonoBehaviour)this, value ? "OnEnable" : "OnDisable", null);
                 }
             }
         }
@@ -540,8 +538,6 @@ namespace UnityEngine
         public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
 
         public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.invokes.Exists(i => i.owner == this && i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -743,18 +739,6 @@ namespace UnityEngine
 
         public Transform FindChild(string path) { return Find(path); }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (t == p)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         List<Transform> Siblings { get { return m_parent != null ? m_parent.children : null; } }
         public int GetSiblingIndex() { return Siblings != null ? Siblings.IndexOf(this) : 0; }
 
@@ -767,7 +751,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -823,16 +806,12 @@ namespace UnityEngine
         }
 
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-
-        public void Translate(Vector3 translation) { localPosition += translation; }
     }
 
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition
         {

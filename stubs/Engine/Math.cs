@@ -280,8 +280,6 @@ namespace UnityEngine
     {
         static System.Random s_rng = new System.Random();
 
-        public static void InitState(int seed) => s_rng = new System.Random(seed);
-
         // 0..1 inclusive.
         public static float value => (float)s_rng.Next(0, 16777217) / 16777216f;
 

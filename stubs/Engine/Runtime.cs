@@ -336,7 +336,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to one behaviour; true if it has a method of that name.</summary>
-        internal static bool Call(MonoBehaviour mb, string name, object arg, bool any)
+        internal static bool Call(MonoBehaviour mb, string name, object arg)
         {
             if (Find(mb.GetType(), name) == null)
             {
@@ -504,9 +504,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttons[button] && !s_prevButtons[button]; }
         public static bool GetMouseButtonUp(int button) { return !buttons[button] && s_prevButtons[button]; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !s_prevKeys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && s_prevKeys.Contains(key); }
 
         internal static void EndFrame()
         {
@@ -561,11 +559,8 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static int GetInt(string key, int defaultValue = 0) { string v; return Values.TryGetValue(key, out v) ? int.Parse(v) : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-        public static string GetString(string key, string defaultValue = "") { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetString(string key, string value) { Values[key] = value; }
 
         public static void Save()
         {
@@ -586,7 +581,6 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
-        public static string persistentDataPath { get { return Path.GetTempPath(); } }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
         public static void Quit() { Host.QuitCalled = true; }
     }
@@ -595,7 +589,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1 : 0; } }
-        public bool allowSceneActivation = true;
         public event Action<AsyncOperation> completed;
 
         internal void Done()
@@ -650,7 +643,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
     }
 
