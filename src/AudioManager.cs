@@ -7,19 +7,19 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
-    static AudioManager s_instance;
+    static AudioManager m_instance;
 
     public static AudioManager Instance
     {
         get
         {
-            if (s_instance == null)
+            if (m_instance == null)
             {
                 GameObject go = new GameObject("AudioManager");
                 DontDestroyOnLoad(go);
-                s_instance = go.AddComponent<AudioManager>();
+                m_instance = go.AddComponent<AudioManager>();
             }
-            return s_instance;
+            return m_instance;
         }
     }
 

@@ -6,13 +6,13 @@ using System.Collections.Generic;
 /// </summary>
 public static class Messenger
 {
-    static Dictionary<string, Action> s_events = new Dictionary<string, Action>();
+    static Dictionary<string, Action> m_events = new Dictionary<string, Action>();
 
     public static void AddListener(string eventType, Action handler)
     {
         Action listeners;
-        s_events.TryGetValue(eventType, out listeners);
-        s_events[eventType] = listeners + handler;
+        m_events.TryGetValue(eventType, out listeners);
+        m_events[eventType] = listeners + handler;
     }
 
     /// <summary>
@@ -21,16 +21,16 @@ public static class Messenger
     public static void RemoveListener(string eventType, Action handler)
     {
         Action listeners;
-        if (s_events.TryGetValue(eventType, out listeners))
+        if (m_events.TryGetValue(eventType, out listeners))
         {
-            s_events[eventType] = listeners - handler;
+            m_events[eventType] = listeners - handler;
         }
     }
 
     public static void DispatchEvent(string eventType)
     {
         Action listeners;
-        if (s_events.TryGetValue(eventType, out listeners) && listeners != null)
+        if (m_events.TryGetValue(eventType, out listeners) && listeners != null)
         {
             listeners();
         }

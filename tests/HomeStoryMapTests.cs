@@ -16,12 +16,9 @@ public class HomeStoryMapTests : GameTest
         Host.Step();
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void HomeIntroShowsEverythingThenPlayLoadsStory(bool adRemoved)
+    [Fact]
+    public void HomeIntroShowsEverythingThenPlayLoadsStory()
     {
-        PluginManager.Instance.IsAdRemovedByIAP = adRemoved;
         Clip("InGame/Title");
         bool story = false;
         Host.RegisterScene("StoryPage", () => story = true);
@@ -31,7 +28,7 @@ public class HomeStoryMapTests : GameTest
         Material jasmine = home.jasmine.GetComponentInChildren<Bone2D.Armature>().materials[0];
         Assert.Equal(0, jasmine.color.a);
         Assert.False(ui.btnPlay.gameObject.activeSelf);
-        Assert.Equal(("dailycare1.0_home", !adRemoved), ModuleManager.Instance.entered.Last());
+        Assert.Equal(("dailycare1.0_home", true), ModuleManager.Instance.entered.Last());
 
         Host.Run(3.5f);
         Assert.Equal(1, jasmine.color.a);

@@ -18,6 +18,7 @@ public class Level5And6Tests : GameTest
     public void DressUpPutsEachItemOnTheSavedLookAndFinishSavesHerForLevel6()
     {
         GameObject look = SavedLook();
+        Sprite old = look.GetComponent<BodyPart>().headwear.sprite;
         GameManager.Instance.diyProps.Add(new GameManager.DiyProp { style = "1", color = "red", stick = "stick1" });
         DressupManager m = EnterDressup();
         DressupUIController ui = m.uiController;
@@ -63,6 +64,9 @@ public class Level5And6Tests : GameTest
             pick(item.list, item.n);
             Assert.Equal(item.url, Pic(item.r));
         }
+        // The saved look keeps the picture its copy wore.
+        Assert.True(old);
+        Assert.Same(old, look.GetComponent<BodyPart>().headwear.sprite);
         Assert.Equal(("1", "2", "3"), (GameManager.Instance.topClothIndex, GameManager.Instance.bottomClothIndex, GameManager.Instance.skirtClothIndex));
         Assert.False(ui.dressTopIcons.GetChild(0).GetComponent<Toggle>().isOn);
         Assert.False(ui.dressBottomIcons.GetChild(1).GetComponent<Toggle>().isOn);
@@ -85,17 +89,13 @@ public class Level5And6Tests : GameTest
         Assert.Equal(6, BasePageManager.sharedData["UnlockedMap"]);
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void DressUpDressesACopyOfTheSavedLookElseTheScenesJasmine(bool saved)
+    [Fact]
+    public void DressUpWithoutASavedLookDressesTheScenesJasmine()
     {
-        GameObject look = saved ? SavedLook() : null;
         DressupManager m = EnterDressup();
         Assert.True(Host.RunUntil(() => m.viewController.jamsime.gameObject.activeSelf, 9));
         BodyPart part = m.viewController.jamsime.GetComponentInChildren<BodyPart>();
-        Assert.Equal(saved ? "jasmine(Clone)" : "Jasmine", part.name);
-        Sprite old = part.headwear.sprite;
+        Assert.Equal("Jasmine", part.name);
         Host.Run(0.6f);
         RectTransform list = m.uiController.headwearIcons;
         Open(m.uiController.firstIconBar, m.uiController.secondIconBar, list);
@@ -103,16 +103,7 @@ public class Level5And6Tests : GameTest
         Sprite first = part.headwear.sprite;
         Pick(list, 2);
         Assert.Equal("Module4/headwear/headwear_2.png", Pic(part.headwear));
-        if (saved)
-        {
-            // The saved look keeps the picture its copy wore.
-            Assert.True(old);
-            Assert.Same(old, look.GetComponent<BodyPart>().headwear.sprite);
-        }
-        else
-        {
-            Assert.False(first);
-        }
+        Assert.False(first);
     }
 
     [Fact]
@@ -227,13 +218,14 @@ public class Level5And6Tests : GameTest
         Pick(pens, 3);
         // Screen (604..676, 324) is world (-0.5..0.5, -0.5): canvas pixels (462..562, 334).
         EventSystem.Drag(dv.photo.gameObject, new Vector2(604, 324), new Vector2(676, 324), 4);
+        Texture2D canvas = dv.painter.GetComponent<SpriteRenderer>().sprite.texture;
         foreach (int x in new[] { 462, 512, 562 })
         {
-            Assert.Equal((Color)new Color32(255, 62, 60, 255), dv.painter.texture.GetPixel(x, 334));
+            Assert.Equal((Color)new Color32(255, 62, 60, 255), canvas.GetPixel(x, 334));
         }
         Assert.True(EventSystem.Click(pens.Find("Eraser").gameObject));
         EventSystem.Drag(dv.photo.gameObject, new Vector2(604, 324), new Vector2(676, 324), 4);
-        Assert.DoesNotContain(dv.painter.texture.GetPixels(), c => c.a > 0);
+        Assert.DoesNotContain(canvas.GetPixels(), c => c.a > 0);
     }
 
     [Fact]

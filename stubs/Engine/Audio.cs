@@ -22,9 +22,6 @@ namespace UnityEngine
         /// <summary>Every clip any source started (Play or PlayOneShot), in order; cleared by Host.Reset.</summary>
         public static List<AudioClip> allPlayed = new List<AudioClip>();
 
-        /// <summary>Clips this source started, in order.</summary>
-        public List<AudioClip> played = new List<AudioClip>();
-
         public AudioClip clip;
         public bool loop;
         public bool playOnAwake = true;
@@ -92,7 +89,6 @@ namespace UnityEngine
         {
             if (c)
             {
-                played.Add(c);
                 allPlayed.Add(c);
             }
         }

@@ -151,7 +151,6 @@ namespace UnityEngine
         [NonSerialized] internal Transform m_transform;
 
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -191,8 +190,6 @@ namespace UnityEngine
             active = value;
             Host.ActivationChanged(this, was);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -306,16 +303,6 @@ namespace UnityEngine
 
         public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
 
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (Transform t in GetComponentsInChildren<Transform>())
-            {
-                list.Add(t.gameObject);
-            }
-            Send(list, method, value, options);
-        }
-
         static void Send(IEnumerable<GameObject> objects, string method, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -419,7 +406,6 @@ namespace UnityEngine
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
-        public bool CompareTag(string t) { return m_gameObject.CompareTag(t); }
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
@@ -440,11 +426,6 @@ namespace UnityEngine
         }
 
         public void SendMessageUpwards(string method, SendMessageOptions options) { m_gameObject.SendMessageUpwards(method, null, options); }
-
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.BroadcastMessage(method, value, options);
-        }
 
         internal void DestroyComponent()
         {
@@ -498,25 +479,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Finish();
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Host.coroutines.ToArray())
-            {
-                if (c.owner == this && c.Runs(routine))
-                {
-                    c.Finish();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in Host.coroutines.ToArray())
@@ -534,10 +496,6 @@ namespace UnityEngine
         {
             Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
         }
-
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
-
-        public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -574,8 +532,6 @@ namespace UnityEngine
             this.owner = owner;
             m_stack.Push(routine);
         }
-
-        internal bool Runs(IEnumerator routine) { return m_stack.Contains(routine); }
 
         internal void Finish()
         {
@@ -867,7 +823,6 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name);
             dst.tag = src.tag;
-            dst.layer = src.layer;
             dst.active = src.active;
             map[src] = dst;
             foreach (Component c in src.components)

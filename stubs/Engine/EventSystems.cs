@@ -27,8 +27,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
         public bool dragging;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -82,8 +80,7 @@ namespace UnityEngine.EventSystems
         /// with a handler), up on the pressed object, then click if that object is also go's click
         /// handler. The mouse moves to go's screen centre, unpressed; no frame passes. A UI object
         /// takes the tap only if it or a child is a Graphic that takes raycasts (active, raycastTarget,
-        /// enabled GraphicRaycaster on its canvas, no CanvasGroup above blocking). Returns whether
-        /// the tap reached go.
+        /// enabled GraphicRaycaster on its canvas). Returns whether the tap reached go.
         /// </summary>
         public static bool Click(GameObject go)
         {
@@ -92,7 +89,7 @@ namespace UnityEngine.EventSystems
                 return false;
             }
             PointerEventData data = new PointerEventData(current);
-            data.position = data.pressPosition = ScreenPoint(go);
+            data.position = ScreenPoint(go);
             Host.SetMouse(data.position, false);
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data)) ?? Handler<IPointerClickHandler>(go);
             Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
@@ -113,7 +110,7 @@ namespace UnityEngine.EventSystems
         public static void Drag(GameObject go, Vector2 from, Vector2 to, int steps)
         {
             PointerEventData data = new PointerEventData(current);
-            data.position = data.pressPosition = from;
+            data.position = from;
             Host.SetMouse(from, true);
             GameObject press = null, drag = null;
             if (Reachable(go))
@@ -125,7 +122,6 @@ namespace UnityEngine.EventSystems
             for (int i = 1; i <= steps; i++)
             {
                 Vector2 p = Vector2.Lerp(from, to, (float)i / steps);
-                data.delta = p - data.position;
                 data.position = p;
                 Host.SetMouse(p, true);
                 if (i == 1)
@@ -201,21 +197,12 @@ namespace UnityEngine.EventSystems
             {
                 return false;
             }
-            for (Transform t = g.transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group && !group.blocksRaycasts)
-                {
-                    return false;
-                }
-            }
             return true;
         }
 
         /// <summary>
         /// The rect's box on screen from its position, sizeDelta, pivot and scale (anchors and
-        /// rotation are not laid out). Overlay canvases use world units as pixels; a camera canvas
-        /// maps the corners through its worldCamera.
+        /// rotation are not laid out). Canvases are taken as overlays: world units are pixels.
         /// </summary>
         static bool ScreenRect(RectTransform rt, out Rect rect)
         {
@@ -227,11 +214,6 @@ namespace UnityEngine.EventSystems
             Vector3 p = rt.position, s = rt.lossyScale;
             Vector3 a = new Vector3(p.x - rt.sizeDelta.x * s.x * rt.pivot.x, p.y - rt.sizeDelta.y * s.y * rt.pivot.y, p.z);
             Vector3 b = new Vector3(p.x + rt.sizeDelta.x * s.x * (1 - rt.pivot.x), p.y + rt.sizeDelta.y * s.y * (1 - rt.pivot.y), p.z);
-            if (root && root.renderMode != RenderMode.ScreenSpaceOverlay && root.worldCamera)
-            {
-                a = root.worldCamera.WorldToScreenPoint(a);
-                b = root.worldCamera.WorldToScreenPoint(b);
-            }
             rect = new Rect(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Abs(b.x - a.x), Mathf.Abs(b.y - a.y));
             return root != null;
         }

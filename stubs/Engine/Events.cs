@@ -7,22 +7,15 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    [Serializable]
-    public abstract class UnityEventBase
-    {
-        public abstract void RemoveAllListeners();
-    }
-
     // Listeners run in the order added, on a snapshot: one added or removed during Invoke takes
     // effect from the next Invoke.
     [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         List<UnityAction> m_calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_calls.Add(call); }
         public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-        public override void RemoveAllListeners() { m_calls.Clear(); }
 
         public void Invoke()
         {
@@ -34,13 +27,12 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
-        public override void RemoveAllListeners() { m_calls.Clear(); }
 
         public void Invoke(T0 arg0)
         {

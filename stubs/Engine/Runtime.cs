@@ -191,7 +191,7 @@ namespace UnityEngine
             {
                 pendingScenes.Remove(scene);
                 LoadScene(scene.Key);
-                scene.Value.Done();
+                scene.Value.isDone = true;
             }
             Input.EndFrame();
         }
@@ -454,24 +454,18 @@ namespace UnityEngine
     {
         public static float deltaTime;
         public static float time;
-        public static float timeScale = 1;
-        public static float unscaledDeltaTime;
-        public static float realtimeSinceStartup;
         public static int frameCount;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             time += deltaTime;
-            realtimeSinceStartup += dt;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            deltaTime = time = unscaledDeltaTime = realtimeSinceStartup = 0;
-            timeScale = 1;
+            deltaTime = time = 0;
             frameCount = 0;
         }
     }
@@ -486,7 +480,7 @@ namespace UnityEngine
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Mouse0 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {
@@ -578,7 +572,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static bool isPlaying { get { return true; } }
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static string streamingAssetsPath { get { return Host.StreamingAssetsPath; } }
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
@@ -589,16 +582,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1 : 0; } }
-        public event Action<AsyncOperation> completed;
-
-        internal void Done()
-        {
-            isDone = true;
-            if (completed != null)
-            {
-                completed(this);
-            }
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -628,14 +611,14 @@ namespace UnityEngine
         {
             ResourceRequest request = new ResourceRequest();
             request.asset = Load<T>(path);
-            request.Done();
+            request.isDone = true;
             return request;
         }
 
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation op = new AsyncOperation();
-            op.Done();
+            op.isDone = true;
             return op;
         }
     }
