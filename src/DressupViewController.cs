@@ -90,10 +90,10 @@ public class DressupViewController : MonoBehaviour
     public void ChangeDiyProp(GameManager.DiyProp diyProp)
     {
         // A propIndex of "0" means no preset prop is chosen; otherwise that prop's toggle (index
-        // minus one) is disabled while a DIY prop is shown.
+        // minus one) is turned off while a DIY prop is shown, so it can be picked again.
         if (!propIndex.Equals("0"))
         {
-            (DressupManager.Instance.uiController.propIcons.GetChild(int.Parse(propIndex) - 1).GetComponent<Toggle>()).enabled = false;
+            (DressupManager.Instance.uiController.propIcons.GetChild(int.Parse(propIndex) - 1).GetComponent<Toggle>()).isOn = false;
         }
 
         m_Part.propParticle.Play();

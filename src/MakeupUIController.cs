@@ -278,5 +278,9 @@ public class MakeupUIController : MonoBehaviour
 		{
 			item.Unlock();
 		}
+		foreach (var item in eyelashIcons.GetComponentsInChildren<ToolIconButton>(true))
+		{
+			item.Unlock();
+		}
 	}
 }

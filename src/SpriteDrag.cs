@@ -73,16 +73,10 @@ public class SpriteDrag : MonoBehaviour
         }
     }
 
+    // Only the top-most enabled SpriteDrag under the pointer takes the press; those behind stay put.
     bool IsOnMe(Vector3 screenPos)
     {
-        foreach (Collider2D hit in Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(screenPos)))
-        {
-            if (hit.gameObject == gameObject)
-            {
-                return true;
-            }
-        }
-        return false;
+        return SpriteLayerInputManager.PickObject(screenPos, true) == gameObject;
     }
 
     void BeginDrag(Vector3 screenPos)

@@ -27,7 +27,7 @@ public class SpriteLayerInputManager : MonoBehaviour
                 return;
             }
             m_event = new TouchEvent();
-            m_event.pressObject = m_event.pointerOnObject = PickObject();
+            m_event.pressObject = m_event.pointerOnObject = PickObject(Input.mousePosition, false);
             if (m_event.pressObject)
             {
                 SendMessage("OnDown", m_event, SendMessageOptions.DontRequireReceiver);
@@ -37,7 +37,7 @@ public class SpriteLayerInputManager : MonoBehaviour
         {
             TouchEvent evt = m_event;
             m_event = null;
-            evt.pointerOnObject = PickObject();
+            evt.pointerOnObject = PickObject(Input.mousePosition, false);
             if (evt.pointerOnObject == null)
             {
                 if (evt.pressObject == null)
@@ -52,15 +52,20 @@ public class SpriteLayerInputManager : MonoBehaviour
         }
     }
 
-    // The top-most collider's object under the pointer: highest SpriteRenderer sortingOrder,
-    // then nearest the camera (smallest z).
-    static GameObject PickObject()
+    // The top-most collider's object under screenPos (only those with an enabled SpriteDrag if
+    // dragsOnly): highest SpriteRenderer sortingOrder, then nearest the camera (smallest z).
+    public static GameObject PickObject(Vector3 screenPos, bool dragsOnly)
     {
         GameObject best = null;
         int bestOrder = 0;
         float bestZ = 0;
-        foreach (Collider2D hit in Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(Input.mousePosition)))
+        foreach (Collider2D hit in Physics2D.OverlapPointAll(Camera.main.ScreenToWorldPoint(screenPos)))
         {
+            SpriteDrag drag = hit.GetComponent<SpriteDrag>();
+            if (dragsOnly && !(drag && drag.isActiveAndEnabled))
+            {
+                continue;
+            }
             SpriteRenderer sr = hit.GetComponent<SpriteRenderer>();
             int order = sr ? sr.sortingOrder : 0;
             float z = hit.transform.position.z;

@@ -58,6 +58,15 @@ public abstract class GameTest : IDisposable
             Btn("Close", c, pop.OnClickClose);
         });
         PopUp<RateUsPopUp>("RateUsPopUp", (pop, c) => Btn("Rate", c, pop.OnClickRate));
+        PopUp<IapPopUp>("IapPopUp", (pop, c) =>
+        {
+            pop.p1 = Scenes.Make<Image>("P1", c).transform;
+            pop.p2 = Scenes.Make<Image>("P2", c).transform;
+            pop.btn1 = Btn("Btn1", pop.p1, pop.OnClickGetFullVersion).transform;
+            pop.btn2 = Btn("Btn2", pop.p2, pop.OnClickGetAllContent).transform;
+            Btn("BtnRestore", c, pop.OnClickRestore);
+            pop.btnClose = Btn("BtnClose", c, pop.OnClickClose);
+        });
         Host.RegisterPrefab("BlockLayer", () => Scenes.Make("BlockLayer", null, typeof(Canvas), typeof(GraphicRaycaster), typeof(Image), typeof(BlockLayer)));
         Host.RegisterPrefab("IconParticle", () => Scenes.Make("IconParticle", null, typeof(ParticleSystem)));
     }

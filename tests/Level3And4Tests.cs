@@ -193,6 +193,16 @@ public class Level3And4Tests : GameTest
         MakeupUIController ui = m.uiController;
         Assert.Equal(new[] { "Item1", "Item5" }, ui.diyEyeshadowIcons.Cast<Transform>().Select(t => t.name));
         Assert.Equal(240, ui.diyEyeshadowIcons.sizeDelta.y);
+        // A full-version purchase from a locked eyelash tool unlocks it on the open page.
+        Tap(ui.firstIconBar.Find("eyelashIcons"));
+        Transform locked = ui.eyelashIcons.Find("Locked");
+        Tap(locked);
+        Host.Run(1.3f);
+        Tap(GameObject.Find("/Canvas/IapPopUp(Clone)/Container/P1/Btn1").transform);
+        PluginManager.Instance.SimulatePurchaseSuccess(UnlockManager.full_version);
+        Host.Step();
+        Assert.Null(locked.Find("lockImg"));
+        Tap(ui.secondIconBar.Find("Back"));
 
         foreach (string[] look in Looks)
         {
@@ -503,5 +513,8 @@ public class Level3And4Tests : GameTest
                 Icon("Cancel", bar, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), v, look[2]));
             }
         }
+        ToolIconButton locked = Icon("Locked", ui.eyelashIcons, null);
+        locked.id = "Locked";
+        locked.lockType = ToolIconButton.LockType.Iap;
     }
 }

@@ -47,6 +47,10 @@ public class Level5And6Tests : GameTest
         pick(ui.diyPropIcons, 1);
         Assert.Equal("Module2/DIY/1_red.png", Pic(part.diyPhotobooth));
         Assert.Null(Pic(part.photobooth));
+        // And the DIY prop turns the preset one off, so it can be picked again.
+        pick(ui.propIcons, 2);
+        Assert.Equal("Module5/photobooth/photobooth_2.png", Pic(part.photobooth));
+        Assert.Equal((true, false), (ui.propIcons.GetChild(1).GetComponent<Toggle>().isOn, diy.isOn));
 
         var items = new (RectTransform list, int n, SpriteRenderer r, string url)[]
         {
@@ -162,6 +166,12 @@ public class Level5And6Tests : GameTest
         Assert.Equal("Module6/sticker/props_1.png", Pic(sticker.GetComponent<SpriteRenderer>()));
         Assert.True(sticker.GetComponent<SpriteDrag>().enabled && dv.rotateScaleBtn.enabled && Input.multiTouchEnabled);
         Assert.Single(sticker);
+        // A second sticker on top of the first is selected; a drag moves it alone.
+        Pick(ui.decoraIcons, 1);
+        Transform top = dv.decoraLayer.GetChild(1);
+        EventSystem.Drag(top.gameObject, new Vector2(640, 360), new Vector2(712, 360), 4);
+        Assert.Equal(1, top.position.x, 3);
+        Assert.Equal(0, sticker.position.x, 3);
         // Clicks select the photo, then the sticker (which sits at the screen centre).
         Press(new Vector2(700, 400));
         Assert.Same(dv.photo.GetComponent<BoxCollider2D>(), dv.rotateScaleBtn.col);

@@ -16,15 +16,6 @@ public class PurchaseTests : GameTest
 
     public PurchaseTests()
     {
-        PopUp<IapPopUp>("IapPopUp", (pop, c) =>
-        {
-            pop.p1 = Scenes.Make<Image>("P1", c).transform;
-            pop.p2 = Scenes.Make<Image>("P2", c).transform;
-            pop.btn1 = Btn("Btn1", pop.p1, pop.OnClickGetFullVersion).transform;
-            pop.btn2 = Btn("Btn2", pop.p2, pop.OnClickGetAllContent).transform;
-            Btn("BtnRestore", c, pop.OnClickRestore);
-            pop.btnClose = Btn("BtnClose", c, pop.OnClickClose);
-        });
         PopUp<VideoAlert>("VideoAlert", (alert, c) =>
         {
             Btn("BtnWatch", c, alert.OnClickWatch);
