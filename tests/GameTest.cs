@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -132,6 +133,29 @@ public abstract class GameTest : IDisposable
         Transform t = Scenes.Make(name, parent).transform;
         Scenes.Make("armature", t, typeof(Animator));
         return t;
+    }
+
+    /// <summary>Jasmine as every level's scripts look her up: each BodyPart renderer over a bare-skin renderer, other hair, her particles and an animator.</summary>
+    protected static BodyPart Jasmine(Transform parent)
+    {
+        BodyPart part = Scenes.Make<BodyPart>("Jasmine", parent);
+        Scenes.Make("armature", part.transform, typeof(Animator));
+        Fill(part, n => Scenes.Make<SpriteRenderer>(n, Scenes.Make(n + "Skin", part.transform, typeof(SpriteRenderer)).transform));
+        Fill(part, n => Scenes.Make<ParticleSystem>(n, part.transform));
+        part.otherHair = Scenes.Make<SpriteRenderer>("otherHair", part.transform);
+        return part;
+    }
+
+    /// <summary>Sets each public field of owner's of type T to make(its name).</summary>
+    protected static void Fill<T>(Component owner, Func<string, T> make)
+    {
+        foreach (FieldInfo f in owner.GetType().GetFields())
+        {
+            if (f.FieldType == typeof(T))
+            {
+                f.SetValue(owner, make(f.Name));
+            }
+        }
     }
 
     /// <summary>A speech bubble with its text, hidden until the dialogue shows it.</summary>

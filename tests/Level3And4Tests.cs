@@ -472,19 +472,10 @@ public class Level3And4Tests : GameTest
         d.jasmine = Figure("Jasmine", d.transform);
         d.dialog = Bubble("Bubble", d.transform);
 
-        // Jasmine: every BodyPart renderer on a base layer of its own, and the particles.
         MakeupViewController v = m.viewController = Scenes.Make<MakeupViewController>("View", null);
-        foreach (var f in typeof(MakeupViewController).GetFields().Where(f => f.FieldType == typeof(ParticleSystem)))
-        {
-            f.SetValue(v, Scenes.Make<ParticleSystem>(f.Name, v.transform));
-        }
+        Fill(v, n => Scenes.Make<ParticleSystem>(n, v.transform));
         v.jamsime = Scenes.Make("Jasmine", v.transform).transform;
-        BodyPart part = Scenes.Make<BodyPart>("jasmine", v.jamsime, typeof(Animator));
-        foreach (var f in typeof(BodyPart).GetFields().Where(f => f.FieldType == typeof(SpriteRenderer)))
-        {
-            f.SetValue(part, Sr(f.Name, Sr(f.Name + "_base", part.transform).transform));
-        }
-        part.otherHair = Sr("otherHair", part.transform);
+        Jasmine(v.jamsime);
 
         MakeupUIController ui = m.uiController = Scenes.Make<MakeupUIController>("UI", canvas, typeof(RectTransform));
         ui.buttonFinish = Btn("Finish", canvas, ui.OnClickFinish);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -19,11 +18,11 @@ public class Level5And6Tests : GameTest
     {
         GameObject look = SavedLook();
         Sprite old = look.GetComponent<BodyPart>().headwear.sprite;
-        GameManager.Instance.diyProps.Add(new GameManager.DiyProp { style = "1", color = "red", stick = "stick1" });
+        GameManager.Instance.diyProps.Add(new GameManager.DiyProp { style = "2", color = "1", stick = "3" });
         DressupManager m = EnterDressup();
         DressupUIController ui = m.uiController;
         Transform jamsime = m.viewController.jamsime;
-        Assert.Same(BasePageManager.cacheSprite["Module5/diyIcons/1_red.png"], ui.diyPropIcons.Find("Item1/Style").GetComponent<Image>().sprite);
+        Assert.Same(BasePageManager.cacheSprite["Module5/diyIcons/2_1.png"], ui.diyPropIcons.Find("Item1/Style").GetComponent<Image>().sprite);
         Assert.Equal("jasmine(Clone)", jamsime.GetChild(0).name);
         Assert.Single(jamsime);
         Host.Run(1.1f);
@@ -37,15 +36,15 @@ public class Level5And6Tests : GameTest
         Action<RectTransform, int> pick = (list, n) => { Open(ui.firstIconBar, ui.secondIconBar, list); Pick(list, n); };
         Toggle diy = ui.diyPropIcons.Find("Item1").GetComponent<Toggle>();
         pick(ui.diyPropIcons, 1);
-        Assert.Equal("Module2/DIY/1_red.png", Pic(part.diyPhotobooth));
-        Assert.Equal("Module2/Stick/stick1.png", Pic(part.diyStick));
+        Assert.Equal("Module2/DIY/2_1.png", Pic(part.diyPhotobooth));
+        Assert.Equal("Module2/Stick/3.png", Pic(part.diyStick));
         // A preset prop turns the DIY one off, even with its list put away, so it can be picked again.
         pick(ui.propIcons, 2);
         Assert.Equal("Module5/photobooth/photobooth_2.png", Pic(part.photobooth));
         Assert.Null(Pic(part.diyPhotobooth));
         Assert.False(diy.isOn);
         pick(ui.diyPropIcons, 1);
-        Assert.Equal("Module2/DIY/1_red.png", Pic(part.diyPhotobooth));
+        Assert.Equal("Module2/DIY/2_1.png", Pic(part.diyPhotobooth));
         Assert.Null(Pic(part.photobooth));
         // And the DIY prop turns the preset one off, so it can be picked again.
         pick(ui.propIcons, 2);
@@ -350,27 +349,6 @@ public class Level5And6Tests : GameTest
         return GameManager.Instance.savedJasmine = look;
     }
 
-    /// <summary>Jasmine's rig: every renderer of BodyPart over a bare-skin renderer, its particles and an animator.</summary>
-    static BodyPart Jasmine(Transform parent)
-    {
-        BodyPart part = Scenes.Make<BodyPart>("Jasmine", parent);
-        Scenes.Make("armature", part.transform, typeof(Animator));
-        Fill(part, n => Scenes.Make<SpriteRenderer>(n, Scenes.Make(n + "Skin", part.transform, typeof(SpriteRenderer)).transform));
-        Fill(part, n => Scenes.Make<ParticleSystem>(n, part.transform));
-        return part;
-    }
-
-    static void Fill<T>(Component owner, Func<string, T> make)
-    {
-        foreach (FieldInfo f in owner.GetType().GetFields())
-        {
-            if (f.FieldType == typeof(T))
-            {
-                f.SetValue(owner, make(f.Name));
-            }
-        }
-    }
-
     /// <summary>The second bar's content and its close button; the bar starts put away.</summary>
     static RectTransform Content(RectTransform secondBar, UnityAction close)
     {
@@ -442,7 +420,8 @@ public class Level5And6Tests : GameTest
         pm.mask.gameObject.SetActive(false);
         PhotoViewController pv = pm.photoViewController = Scenes.Make<PhotoViewController>("PhotoView", null);
         pv.pb = Scenes.Make<SpriteRenderer>("Booth", pv.transform);
-        pm.jasmine = pv.jasmine = Figure("Jasmine", pv.transform);
+        pm.jasmine = pv.jasmine = Scenes.Make("Jasmine", pv.transform).transform;
+        Jasmine(pm.jasmine);
         pv.dora = Figure("Dora", pv.transform);
         pv.nicki = Figure("Nicki", pv.transform);
 

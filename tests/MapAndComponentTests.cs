@@ -15,7 +15,8 @@ public class MapAndComponentTests : GameTest
         Scenes.BuildStage();
         MapViewController view = Scenes.Make<MapViewController>("Map", null, typeof(SpriteLayerInputManager));
         view.menuContainer = Scenes.Make("Menus", null, typeof(Animator)).transform;
-        view.jasmine = Figure("Jasmine", null).gameObject;
+        view.jasmine = Scenes.Make("Jasmine", null);
+        Jasmine(view.jasmine.transform);
         view.flashLight = Scenes.Make("FlashLight", null).transform;
         view.menus = new Transform[6];
         view.menuMats = new Material[6];
@@ -84,7 +85,8 @@ public class MapAndComponentTests : GameTest
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 6);
         BasePageManager.sharedData["UnlockedMap"] = 6;
-        GameObject saved = Figure("jasmine", null).gameObject;
+        GameObject saved = Jasmine(null).gameObject;
+        saved.name = "jasmine";
         saved.SetActive(false);
         Object.DontDestroyOnLoad(saved);
         GameManager.Instance.savedJasmine = saved;
