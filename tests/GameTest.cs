@@ -146,7 +146,7 @@ public abstract class GameTest : IDisposable
         return part;
     }
 
-    /// <summary>Sets each public field of owner's of type T to make(its name).</summary>
+    /// <summary>Sets each public field of type T on owner to make(its name).</summary>
     protected static void Fill<T>(Component owner, Func<string, T> make)
     {
         foreach (FieldInfo f in owner.GetType().GetFields())
