@@ -16,19 +16,26 @@ public class SpriteCollisionTriggerTool : MonoBehaviour
     [HideInInspector]
     public Collider2D hoverCollider2D;
 
+    Collider2D m_col;
+    SpriteDrag m_drag;
+
+    void Awake()
+    {
+        m_col = GetComponent<Collider2D>();
+        m_drag = GetComponent<SpriteDrag>();
+    }
+
     void Update()
     {
         hoverCollider2D = null;
-        Collider2D col = GetComponent<Collider2D>();
-        SpriteDrag drag = GetComponent<SpriteDrag>();
-        if (!col.isActiveAndEnabled || drag && !drag.enabled)
+        if (!m_col.isActiveAndEnabled || m_drag && !m_drag.enabled)
         {
             return;
         }
         foreach (Collider2D target in targets)
         {
             // Compared in x and y only, so a tool lifted in z still touches the piece below.
-            if (target && target.isActiveAndEnabled && Overlap(col.bounds, target.bounds))
+            if (target && target.isActiveAndEnabled && Overlap(m_col.bounds, target.bounds))
             {
                 hoverCollider2D = target;
                 OnHover.Invoke();
