@@ -21,8 +21,14 @@ public class AnimationAudios : MonoBehaviour {
 		m_currIndex = Mathf.RoundToInt(playIndex);
 		if(m_currIndex == -1)
 			m_audioSource.Stop();
-		else if(onChanage != null)
-			onChanage(m_currIndex);
+		else {
+			if(m_currIndex < clips.Length) {
+				m_audioSource.clip = clips[m_currIndex];
+				m_audioSource.Play();
+			}
+			if(onChanage != null)
+				onChanage(m_currIndex);
+		}
 	}
 	
 	// Update is called once per frame
@@ -50,9 +56,11 @@ public class AnimationAudios : MonoBehaviour {
 		}
 	}
 	public void StopAudio() {
+		// Remembered on the first stop so ResumeAudio restarts only a clip that was playing when
+		// paused.
+		if(!m_isStopped)
+			m_cacheIsPlay = m_audioSource.isPlaying;
 		m_isStopped = true;
-		// Remembered so ResumeAudio restarts only a clip that was playing when paused.
-		m_cacheIsPlay = m_audioSource.isPlaying;
 		if(m_audioSource.isPlaying)
 			m_audioSource.Pause();
 	}

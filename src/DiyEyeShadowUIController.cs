@@ -55,7 +55,8 @@ public class DiyEyeShadowUIController : MonoBehaviour
     public void OnClickFinish()
     {
         AudioManager.Instance.PlaySoundEffect("UI/menu_close");
-        buttonFinish.transform.DOLocalMoveX(60, 0.5f)
+        buttonFinish.transform.DOKill();
+        (buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f)
           .SetEase(Ease.InBack);
         buttonFinish.enabled = false;
 
@@ -305,7 +306,9 @@ public class DiyEyeShadowUIController : MonoBehaviour
                 firstContent.GetChild(DiyEyeShadowManager.Instance.diyViewController.step).FindChild("Tip").gameObject.SetActive(true); ;
             }
 
-            if (DiyEyeShadowManager.Instance.diyViewController.step>0)
+            // Only an icon not yet marked done plays it, so a bar shown again at the same step
+            // stays quiet.
+            if (DiyEyeShadowManager.Instance.diyViewController.step>0 && !firstContent.GetChild(DiyEyeShadowManager.Instance.diyViewController.step-1).FindChild("OK").gameObject.activeSelf)
             {
                 ShowBtnCompleteEffect(firstContent.GetChild(DiyEyeShadowManager.Instance.diyViewController.step-1).GetComponent<Button>());
             }

@@ -140,7 +140,8 @@ public class DressupUIController : MonoBehaviour
     public void OnClickFinish()
     {
         AudioManager.Instance.PlaySoundEffect("UI/menu_close");
-        buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InBack);
+        buttonFinish.transform.DOKill();
+        (buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InBack);
         buttonFinish.enabled = false;
         firstIconBar.DOKill();
         firstIconBar.GetComponent<GraphicRaycaster>().enabled = false;

@@ -548,15 +548,20 @@ public class DressupViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// Frees the picture's texture and sprite. The renderer keeps its sprite reference; a later
-    /// load or an empty check clears it.
+    /// Frees the picture's texture and sprite, or only detaches it while the saved character still
+    /// shows it. The renderer keeps a freed sprite's reference; a later load or an empty check
+    /// clears it.
     /// </summary>
     void DestroyDress(SpriteRenderer render)
     {
-        if (render.sprite && render.sprite.texture)
+        if (render.sprite && render.sprite.texture && CheckCanDestroySprite(render.sprite))
         {
             DestroyImmediate(render.sprite.texture, false);
             DestroyImmediate(render.sprite, false);
+        }
+        else if (render.sprite)
+        {
+            render.sprite = null;
         }
     }
 

@@ -97,6 +97,10 @@ public class HiddViewController : MonoBehaviour
 
 	private void OnDown(SpriteLayerInputManager.TouchEvent evt)
 	{
+		// As in Update, a tap counts only while the round runs.
+		if(m_isPause || !m_IsRunningGame)
+			return;
+
 		AudioManager.Instance.PlaySoundEffect("UI/button_common", 1f, 0f);
 
 		if(hitParticlePrefab)
@@ -116,7 +120,7 @@ public class HiddViewController : MonoBehaviour
 		evt.pressObject.transform.DOScale(0f, 1f).SetEase(Ease.OutBack);
 
 		// The hit count rises only after the spin finishes, so a win can arrive up to a second
-		// after the last tap, and the timer can still expire first.
+		// after the last tap; if the timer expires first, the round stays lost.
 		evt.pressObject.transform.DOLocalRotate(new Vector3(0, 0, 360), 1f, RotateMode.FastBeyond360).OnComplete(()=>{
 			m_hitPestCount++;
 			var okNode = hiddIcons.FindChild(evt.pressObject.name).FindChild("OK");
@@ -135,7 +139,7 @@ public class HiddViewController : MonoBehaviour
 
 			// Six finds end the round early with success; the timer branch checks the same limit
 			// when time runs out.
-			if(m_hitPestCount >= m_maxHitPests)
+			if(m_IsRunningGame && m_hitPestCount >= m_maxHitPests)
 			{
 				Complete(true);
 			}

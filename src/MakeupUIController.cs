@@ -135,7 +135,8 @@ public class MakeupUIController : MonoBehaviour
 	public void OnClickFinish()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/menu_close", 1f, 0f);
-		buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InBack);
+		buttonFinish.transform.DOKill();
+		(buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InBack);
 		buttonFinish.enabled = false;
 
 		firstIconBar.DOKill();

@@ -232,17 +232,22 @@ public class MakeupViewController : MonoBehaviour {
 
 
     /// <summary>
-    /// Frees the texture before the sprite that wraps it; the renderer keeps a dead sprite
-    /// reference afterwards, and nothing re-enables the base layer here.
+    /// Frees the texture before the sprite that wraps it, or only detaches a sprite that must not
+    /// be destroyed; the renderer keeps a dead sprite reference afterwards, and nothing re-enables
+    /// the base layer here.
     /// </summary>
     private void DestroyDress(SpriteRenderer render)
     {
-        if (render.sprite && render.sprite.texture)
+        if (render.sprite && render.sprite.texture && CheckCanDestroySprite(render.sprite))
         {
             // DestroyImmediate is used so the memory is freed at once rather than at frame end,
             // since many swaps can happen in a row.
             DestroyImmediate(render.sprite.texture, false);
             DestroyImmediate(render.sprite, false);
+        }
+        else if (render.sprite)
+        {
+            render.sprite = null;
         }
     }
 
@@ -251,8 +256,8 @@ public class MakeupViewController : MonoBehaviour {
         var www = new WWW(FileUtil.streamingAssetPath + url);
         yield return www;
 
-        // The old sprite is destroyed even when the download failed, so a failed load leaves the
-        // part empty rather than unchanged.
+        // The old sprite, where it may be, is destroyed even when the download failed, so a failed
+        // load leaves such a part empty rather than unchanged.
         if (www.isDone)
         {
             // Only runtime-created sprites are freed here; packed atlas sprites and names with
@@ -299,7 +304,8 @@ public class MakeupViewController : MonoBehaviour {
         {
             return false;
         }
-        return true;
+        // Nor may one that the saved character still shows, or the saved look would lose it.
+        return m_SavePart == null || !m_SavePart.CheckSameSprite(sp);
     }
 
     public void Save()

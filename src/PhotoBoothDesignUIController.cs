@@ -77,9 +77,8 @@ public class PhotoBoothDesignUIController : MonoBehaviour
     public void OnClickFinish()
     {
         AudioManager.Instance.PlaySoundEffect("UI/menu_close", 1f, 0f);
-        // This moves localPosition rather than anchored position, so the X of 60 is in local space
-        // and not the same as the 60 used by HideFinishBtn.
-        buttonFinish.transform.DOLocalMoveX(60,0.5f).SetEase(Ease.InBack);
+        buttonFinish.transform.DOKill();
+        (buttonFinish.transform as RectTransform).DOAnchorPosX(60, 0.5f).SetEase(Ease.InBack);
         buttonFinish.enabled = false;
 
         firstIconBar.DOKill();

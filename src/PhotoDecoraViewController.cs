@@ -33,8 +33,9 @@ public class PhotoDecoraViewController : MonoBehaviour
     public State state
     {
         get { return m_state; }
-        // Entering Draw disables dragging on every sticker and the photo so pen strokes do not
-        // move them; other states re-enable nothing here.
+        // Entering Draw disables dragging on every sticker that has it (one still loading or
+        // failed has none) and the photo so pen strokes do not move them; other states re-enable
+        // nothing here.
         set
         {
             m_state = value;
@@ -42,7 +43,11 @@ public class PhotoDecoraViewController : MonoBehaviour
             {
                 for (int i = 0; i < decoraLayer.childCount; i++)
                 {
-                    decoraLayer.GetChild(i).GetComponent<SpriteDrag>().enabled = false;
+                    SpriteDrag drag = decoraLayer.GetChild(i).GetComponent<SpriteDrag>();
+                    if (drag)
+                    {
+                        drag.enabled = false;
+                    }
                 }
                 photo.GetComponent<SpriteDrag>().enabled = false;
             }
@@ -229,9 +234,8 @@ public class PhotoDecoraViewController : MonoBehaviour
 
     public void AddStickers(int i)
     {
-        // More than twenty children are needed to block, so the cap allows a twenty-first sticker
-        // before the alert appears.
-        if (decoraLayer.childCount > 20)
+        // Twenty stickers are the most; the next one shows the alert instead.
+        if (decoraLayer.childCount >= 20)
         {
             
             GameTipAlertPopController popController = GameTipAlertPopController.CreateAlert();

@@ -106,7 +106,8 @@ public class PhotoUIController : MonoBehaviour
     public void OnClickFinish()
     {
         AudioManager.Instance.PlaySoundEffect("UI/menu_close", 1f, 0f);
-        this.buttonFinish.transform.DOLocalMoveX(60f, 0.5f, false).SetEase(Ease.InBack);
+        this.buttonFinish.transform.DOKill(false);
+        (this.buttonFinish.transform as RectTransform).DOAnchorPosX(60f, 0.5f, false).SetEase(Ease.InBack);
         this.buttonFinish.enabled = false;
         this.firstIconBar.DOKill(false);
         // Raycasters are turned off before the bars slide out so no icon can be tapped while the

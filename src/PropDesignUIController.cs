@@ -155,7 +155,8 @@ public class PropDesignUIController : MonoBehaviour
     public void OnClickFinish()
     {
         AudioManager.Instance.PlaySoundEffect("UI/menu_close");
-        buttonFinish.transform.DOLocalMoveX(60, 0.5f).SetEase(Ease.InBack);
+        buttonFinish.transform.DOKill();
+        ((RectTransform)(buttonFinish.transform)).DOAnchorPosX(60f, 0.5f).SetEase(Ease.InBack);
         buttonFinish.enabled = false;
 
         //隐藏第一栏
@@ -274,7 +275,9 @@ public class PropDesignUIController : MonoBehaviour
             firstContent.GetChild(PropDesignManager.Instance.viewController.step).FindChild("Tip").gameObject.SetActive(true);
 
             //一个过场完成的特效
-            if (PropDesignManager.Instance.viewController.step > 0)
+            // Only an icon not yet marked done plays it, so a bar shown again at the same step
+            // stays quiet.
+            if (PropDesignManager.Instance.viewController.step > 0 && !firstContent.GetChild(PropDesignManager.Instance.viewController.step - 1).FindChild("OK").gameObject.activeSelf)
             {
                 ShowBtnCompleteEffect(firstContent.GetChild(PropDesignManager.Instance.viewController.step - 1).GetComponent<Button>());
             }

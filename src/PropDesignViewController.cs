@@ -119,6 +119,8 @@ public class PropDesignViewController : MonoBehaviour {
 			// Dragging stays off until the slide-in finishes, so the player can't grab a tool that
 			// is still moving.
 			drager.enabled = false;
+			// Ends the previous style's pulse, so two never fight over the scale.
+			jianDao.transform.DOKill();
 			jianDao.transform.localScale = Vector3.one * 0.6f;
 			jianDao.transform.localEulerAngles = new Vector3(0f, 0f, -15f);
 			jianDao.transform.DOLocalMoveX(2.19f, 1.0f).SetEase(Ease.OutBack).OnComplete(() => {
@@ -190,6 +192,7 @@ public class PropDesignViewController : MonoBehaviour {
 		knife.gameObject.SetActive (true);
 		SpriteDrag drager = knife.GetComponent<SpriteDrag>();
 		drager.enabled = false;
+		knife.transform.DOKill();
 		knife.transform.localScale = Vector3.one * 0.6f;
 		knife.transform.localRotation = Quaternion.identity;
 		knife.transform.DOLocalMoveX(2f, 1.0f).SetEase(Ease.OutBack).OnComplete(() => {
@@ -249,6 +252,7 @@ public class PropDesignViewController : MonoBehaviour {
 
 	void ShowBursh(){
 		PropDesignManager.Instance.uiController.ShowProgressBarUI ();
+		brush.transform.DOKill();
 		brush.transform.localScale = Vector3.one * 0.8f;
 		brush.transform.localRotation = Quaternion.identity;
 		brush.gameObject.SetActive (true);

@@ -112,6 +112,16 @@ public class Level1And2Tests : GameTest
         MakeProp(m, "2", "1", false);
         Assert.Equal(new[] { "2", "1" }, GameManager.Instance.diyProps.Select(p => p.style));
         Assert.Equal(new[] { "1", "2" }, GameManager.Instance.diyProps.Select(p => p.color));
+        // The scissors' and brush's pulses of the first prop ended with it: the pulse stays between 0.6 and 0.7, 0.8 and 0.9.
+        float[] max = new float[2];
+        for (int i = 0; i < 60; i++)
+        {
+            Host.Step();
+            max[0] = Mathf.Max(max[0], m.viewController.jianDao.transform.localScale.x);
+            max[1] = Mathf.Max(max[1], m.viewController.brush.transform.localScale.x);
+        }
+        Assert.InRange(max[0], 0.69f, 0.7001f);
+        Assert.InRange(max[1], 0.89f, 0.9001f);
     }
 
     // ---- the player's steps
@@ -349,7 +359,7 @@ public class Level1And2Tests : GameTest
             step.enabled = i == 0;
             foreach (string part in new[] { "OK", "Bg", "Icon", "Tip" })
             {
-                Scenes.Make(part, step.transform, typeof(Image));
+                Scenes.Make(part, step.transform, typeof(Image)).SetActive(part != "OK");
             }
         }
         ui.progressBar = Scenes.Make<ProgressBar>("Progress", canvas, typeof(RectTransform));

@@ -139,12 +139,18 @@ public class Level3And4Tests : GameTest
         HiddViewController h = m.hiddViewController;
         CountDown().OnAnimationOver();
         Transform[] items = Items(h);
-        Press(items[0]);
-        Press(items[1]);
-        Host.Run(28.5f);
+        foreach (Transform t in items.Take(5))
+        {
+            Press(t);
+        }
+        Host.Run(29.2f);
         Assert.Null(ConfirmPopUpController.instance);
-        Assert.True(Host.RunUntil(() => ConfirmPopUpController.instance, 1.6f));
+        // The last find lands after the time is up: the round stays lost.
+        Press(items[5]);
+        Assert.True(Host.RunUntil(() => ConfirmPopUpController.instance, 1));
         Assert.False(h.isRunningGame);
+        Host.Run(4);
+        Assert.True(h && ConfirmPopUpController.instance);
 
         // Yes: items, marks, progress and time are back, and a new countdown starts the round.
         Assert.Equal("You failed to find all the resources, would you like to try again?", Answer("Yes"));
@@ -238,6 +244,11 @@ public class Level3And4Tests : GameTest
         m = OpenMakeup();
         BodyPart part = m.viewController.jamsime.GetComponentInChildren<BodyPart>();
         Assert.Equal("Module4/eyelash/eyelash_1.png", part.eyelash.sprite.texture.name);
+        // A new pick over what she wears leaves the saved look its picture.
+        Sprite lash = GameManager.Instance.savedJasmine.GetComponent<BodyPart>().eyelash.sprite;
+        Pick(m, Looks[6]);
+        Assert.True(lash);
+        Tap(m.uiController.secondIconBar.Find("Back"));
         Pick(m, Looks[0]);
         Tap(m.uiController.buttonFinish);
         Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == "MapPage", 2));

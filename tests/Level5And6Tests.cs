@@ -51,6 +51,11 @@ public class Level5And6Tests : GameTest
         Assert.Equal("Module5/photobooth/photobooth_2.png", Pic(part.photobooth));
         Assert.Equal((true, false), (ui.propIcons.GetChild(1).GetComponent<Toggle>().isOn, diy.isOn));
 
+        // Taking off what she wears from the saved look leaves the saved look its picture.
+        Open(ui.firstIconBar, ui.secondIconBar, ui.headwearIcons);
+        Assert.True(EventSystem.Click(ui.headwearIcons.Find("None").gameObject));
+        Assert.Null(Pic(part.headwear));
+
         var items = new (RectTransform list, int n, SpriteRenderer r, string url)[]
         {
             (ui.headwearIcons, 1, part.headwear, "Module4/headwear/headwear_1.png"),
@@ -238,7 +243,7 @@ public class Level5And6Tests : GameTest
     }
 
     [Fact]
-    public void APinchPastTheScaleLimitIsDroppedAndTheTwentySecondStickerShowsTheTip()
+    public void APinchPastTheScaleLimitIsDroppedAndTheTwentyFirstStickerShowsTheTip()
     {
         PhotoManager pm = EnterPhoto();
         Shoot(pm);
@@ -257,14 +262,14 @@ public class Level5And6Tests : GameTest
         Assert.Equal(3, sticker.localScale.x, 3);
         Lift();
 
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < 19; i++)
         {
             Pick(icons, 1);
         }
-        Assert.Equal(21, dv.decoraLayer.childCount);
+        Assert.Equal(20, dv.decoraLayer.childCount);
         Assert.True(dv.rotateScaleBtn.enabled);
         Pick(icons, 1);
-        Assert.Equal(21, dv.decoraLayer.childCount);
+        Assert.Equal(20, dv.decoraLayer.childCount);
         Assert.StartsWith("You can only add maximal 20 stickers", GameTipAlertPopController.instance.word.text);
         Assert.False(dv.rotateScaleBtn.enabled || Input.multiTouchEnabled);
     }

@@ -202,10 +202,18 @@ public class MapAndComponentTests : GameTest
 
         BlockLayer.Show();
         Host.Step();
+        BlockLayer old = Object.FindObjectOfType<BlockLayer>();
         BlockLayer.Remove(0.5f);
         Host.Run(0.4f);
-        Assert.NotNull(Object.FindObjectOfType<BlockLayer>());
+        Assert.True(old);
+        // One shown before the delay ends stays, and goes on the next Remove.
+        BlockLayer.Show();
+        Host.Step();
         Host.Run(0.2f);
+        Assert.False(old);
+        Assert.NotNull(Object.FindObjectOfType<BlockLayer>());
+        BlockLayer.Remove();
+        Host.Step();
         Assert.Null(Object.FindObjectOfType<BlockLayer>());
     }
 
@@ -223,10 +231,12 @@ public class MapAndComponentTests : GameTest
             dialog.textDialog.localScale = Vector3.one * 0.8f;
             dialog.textMesh = Scenes.Make<TextMesh>("Text", dialog.textDialog);
             dialog.GetComponent<AnimationAudios>().clips = clips;
+            dialog.GetComponent<AnimationAudios>().playIndex = 1;
             anim = Scenes.Make<DialogAnimController>("armature", dialog.transform);
         });
-        Near(Vector3.zero, dialog.textDialog.localScale);
+        // Keyed to start on its second line, it plays that clip at once.
         AudioSource source = dialog.GetComponent<AudioSource>();
+        Assert.True(source.clip == clips[1] && source.isPlaying);
         for (int i = 0; i < 2; i++)
         {
             anim.OnAudio(i);

@@ -17,12 +17,12 @@ namespace DG.Tweening
             return Tweener.Vec(t, () => t.localPosition, v => t.localPosition = v, endValue, duration);
         }
 
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration)
         {
             return Tweener.Float(t, () => t.localPosition.x, x =>
             {
                 Vector3 v = t.localPosition;
-                v.x = snapping ? System.MathF.Round(x) : x;
+                v.x = x;
                 t.localPosition = v;
             }, endValue, duration);
         }
