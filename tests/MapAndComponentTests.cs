@@ -220,7 +220,7 @@ public class MapAndComponentTests : GameTest
     [Fact]
     public void DialogAnimationEventsShowWordsPlayClipsAndShrinkTheBubble()
     {
-        AudioClip[] clips = { Clip("Hello"), Clip("Bye") };
+        AudioClip[] clips = { Clip("Hello"), Clip("Bye"), Clip("Hum") };
         DialogText dialog = null;
         DialogAnimController anim = null;
         Load("Makeup", () =>
@@ -231,12 +231,13 @@ public class MapAndComponentTests : GameTest
             dialog.textDialog.localScale = Vector3.one * 0.8f;
             dialog.textMesh = Scenes.Make<TextMesh>("Text", dialog.textDialog);
             dialog.GetComponent<AnimationAudios>().clips = clips;
-            dialog.GetComponent<AnimationAudios>().playIndex = 1;
+            dialog.GetComponent<AnimationAudios>().playIndex = 2;
             anim = Scenes.Make<DialogAnimController>("armature", dialog.transform);
         });
-        // Keyed to start on its second line, it plays that clip at once.
+        // Keyed to start on a clip with no words, it plays that clip at once and the bubble stays hidden.
+        Near(Vector3.zero, dialog.textDialog.localScale);
         AudioSource source = dialog.GetComponent<AudioSource>();
-        Assert.True(source.clip == clips[1] && source.isPlaying);
+        Assert.True(source.clip == clips[2] && source.isPlaying);
         for (int i = 0; i < 2; i++)
         {
             anim.OnAudio(i);
