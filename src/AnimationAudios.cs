@@ -33,24 +33,24 @@ public class AnimationAudios : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update() {
-		int temp = Mathf.RoundToInt(playIndex);
+		int index = Mathf.RoundToInt(playIndex);
 		// playIndex is keyed by animation and can pass through fractions; only an exact whole
 		// value that differs from the current one counts. For example, 1.4 is ignored until it
 		// reaches exactly 1.
-		if(temp == playIndex && m_currIndex != temp) {
-			if(temp == -1) {
+		if(index == playIndex && m_currIndex != index) {
+			if(index == -1) {
 				m_audioSource.Stop();
 			} else {
 				// An index past the clip array plays nothing, but still becomes current and still
 				// fires onChanage.
-				if(temp < clips.Length) {
-					m_audioSource.clip = clips[temp];
+				if(index < clips.Length) {
+					m_audioSource.clip = clips[index];
 					// 当前没有暂停则播放
 					if(!m_isStopped)
 						m_audioSource.Play();
 				}
 			}
-			m_currIndex = temp;
+			m_currIndex = index;
 			if(onChanage != null)
 				onChanage(m_currIndex);
 		}

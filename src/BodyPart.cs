@@ -104,8 +104,8 @@ public class BodyPart : MonoBehaviour  {
 		// counts as already worn. The sprite argument must not be null.
 		var c = parts.Count;
 		for(int i = 0; i < c; i++) {
-			var j = parts[i];
-			if(j.sprite && j.sprite.name == sprite.name)
+			var part = parts[i];
+			if(part.sprite && part.sprite.name == sprite.name)
 				return true;
 		}
 		return false;

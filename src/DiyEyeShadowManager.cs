@@ -56,12 +56,12 @@ public class DiyEyeShadowManager : GamePageManager {
 			mask.DOFade (0, 0.5f).OnComplete (() => {
 				mask.gameObject.SetActive (false);
 				// Only calls Init on the eye shadow view.
-				StartLipstickGame ();
+				StartEyeShadowGame ();
 			});
 		});
 	}
 
-	void StartLipstickGame(){
+	void StartEyeShadowGame(){
 		diyViewController.Init ();
 	}
 

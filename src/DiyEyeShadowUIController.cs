@@ -71,15 +71,15 @@ public class DiyEyeShadowUIController : MonoBehaviour
 
         ConfirmPopUpController dc = ConfirmPopUpController.CreateAlert();
         // A yes answer resets this level; a no answer loads MapPage through the Loading prefab.
-        dc.Show("The designed eyeshadow is saved. Do you wanna design another one?", (obj) => {
-            if (obj)
+        dc.Show("The designed eyeshadow is saved. Do you wanna design another one?", (yes) => {
+            if (yes)
             {
                 DiyEyeShadowManager.Instance.ResetGame();
             }
             else
             {
-                Loading loadingPrefab = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
-                loadingPrefab.nextScene = "MapPage";
+                Loading loading = GameObject.Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "MapPage";
             }
         });
     
@@ -176,11 +176,11 @@ public class DiyEyeShadowUIController : MonoBehaviour
 
     }
 
-    void OnApplicationPause(bool flag)
+    void OnApplicationPause(bool paused)
     {
         // Only one pause popup may exist at a time; while it is open, further pause events do
         // nothing, and resuming clears the field and shows a fresh countdown.
-        if (flag && m_pausePop == null)
+        if (paused && m_pausePop == null)
         {
             DiyEyeShadowManager.Instance.hiddViewController.PauseGame();
             // An interrupted countdown is replaced by the popup, so resuming always runs a full
@@ -256,16 +256,16 @@ public class DiyEyeShadowUIController : MonoBehaviour
             }
         }
 
-        Transform okIms = btn.transform.FindChild("OK");
-        okIms.gameObject.SetActive(true);
-        okIms.localScale = Vector3.zero;
-        okIms.DOScale(1, 0.5f)
+        Transform okMark = btn.transform.FindChild("OK");
+        okMark.gameObject.SetActive(true);
+        okMark.localScale = Vector3.zero;
+        okMark.DOScale(1, 0.5f)
             .SetEase(Ease.OutBack);
 
 
         AudioManager.Instance.PlaySoundEffect("UI/congratulations");
         Transform effect = Instantiate(Resources.Load<Transform>("IconParticle"));
-        effect.transform.SetParent(okIms);
+        effect.transform.SetParent(okMark);
         effect.transform.localScale = Vector3.one;
         effect.transform.localPosition = Vector3.zero;
         // The particle is parented under the OK mark and removed after 3 seconds.

@@ -85,8 +85,8 @@ public class DiyEyeShadowViewController : MonoBehaviour
         pureglycerinBowl.gameObject.SetActive(true);
         Transform gai = pureglycerinBowl.FindChild("pureglycerin_g");
         gai.gameObject.SetActive(false);
-        SpriteRenderer pureWater = glassBowl.FindChild("Content/pureglycerin").GetComponent<SpriteRenderer>();
-        pureWater.color = new Color(1, 1, 1, 0);
+        SpriteRenderer liquid = glassBowl.FindChild("Content/pureglycerin").GetComponent<SpriteRenderer>();
+        liquid.color = new Color(1, 1, 1, 0);
         // The tilt is not awaited and runs alongside the slide in. Only the slide's completion
         // gates the pour.
         pureglycerinBowl.DOLocalRotate(new Vector3(0, 0, 90), 0.5f).SetDelay(0.5f).SetEase(Ease.OutCirc);
@@ -97,7 +97,7 @@ public class DiyEyeShadowViewController : MonoBehaviour
         particle.Play();
         // The pour lasts exactly as long as the 3 s alpha fade of the liquid layer. The particles
         // and the looping sound stop when it ends.
-        yield return pureWater.DOFade(1, 3).WaitForCompletion();
+        yield return liquid.DOFade(1, 3).WaitForCompletion();
         particle.Stop();
         AudioManager.Instance.StopMusicByPath("Tools/pourwater");
         pureglycerinBowl.DOLocalRotate(new Vector3(0, 0, 0), 0.5f).SetDelay(0.5f).SetEase(Ease.OutCirc).WaitForCompletion();
@@ -124,8 +124,8 @@ public class DiyEyeShadowViewController : MonoBehaviour
     {
         aloeveraBowl.gameObject.SetActive(true);
         Transform gai = aloeveraBowl.FindChild("aloevera_g");
-        SpriteRenderer pureWater = glassBowl.FindChild("Content/aloeveragel").GetComponent<SpriteRenderer>();
-        pureWater.color = new Color(1, 1, 1, 0);
+        SpriteRenderer liquid = glassBowl.FindChild("Content/aloeveragel").GetComponent<SpriteRenderer>();
+        liquid.color = new Color(1, 1, 1, 0);
         aloeveraBowl.DOLocalRotate(new Vector3(0, 0, 90), 0.5f).SetDelay(0.5f).SetEase(Ease.OutCirc);
         yield return aloeveraBowl.DOLocalMoveX(1.55f, 1f).SetEase(Ease.OutCirc).WaitForCompletion();
         // The gai child lifts by 1.5 and later drops by the same 1.5, so its final local y matches
@@ -135,7 +135,7 @@ public class DiyEyeShadowViewController : MonoBehaviour
 
         ParticleSystem particle = aloeveraBowl.GetComponentInChildren<ParticleSystem>();
         particle.Play();
-        yield return pureWater.DOFade(1, 1.5f).WaitForCompletion();
+        yield return liquid.DOFade(1, 1.5f).WaitForCompletion();
         particle.Stop();
         yield return gai.DOLocalMoveY(gai.localPosition.y - 1.5f, 0.5f).SetDelay(0.25f).WaitForCompletion();
         aloeveraBowl.DOLocalRotate(new Vector3(0, 0, 0), 0.5f).SetEase(Ease.OutCirc).WaitForCompletion();
@@ -161,15 +161,15 @@ public class DiyEyeShadowViewController : MonoBehaviour
     {
         alcoholBowl.gameObject.SetActive(true);
         Transform gai = alcoholBowl.FindChild("alcohol_g");
-        SpriteRenderer pureWater = glassBowl.FindChild("Content/alcohol").GetComponent<SpriteRenderer>();
-        pureWater.color = new Color(1, 1, 1, 0);
+        SpriteRenderer liquid = glassBowl.FindChild("Content/alcohol").GetComponent<SpriteRenderer>();
+        liquid.color = new Color(1, 1, 1, 0);
         alcoholBowl.DOLocalRotate(new Vector3(0, 0, 90), 0.5f).SetDelay(0.5f).SetEase(Ease.OutCirc);
         yield return alcoholBowl.DOLocalMoveX(1.55f, 1f).SetEase(Ease.OutCirc).WaitForCompletion();
         gai.DOLocalMoveY(gai.localPosition.y + 1.5f, 0.5f).WaitForCompletion();
         AudioManager.Instance.PlayMusic("Tools/pourwater");
         ParticleSystem particle = alcoholBowl.GetComponentInChildren<ParticleSystem>();
         particle.Play();
-        yield return pureWater.DOFade(1, 3).WaitForCompletion();
+        yield return liquid.DOFade(1, 3).WaitForCompletion();
         particle.Stop();
         AudioManager.Instance.StopMusicByPath("Tools/pourwater");
         yield return gai.DOLocalMoveY(gai.localPosition.y - 1.5f, 0.5f).SetDelay(0.25f).WaitForCompletion();
@@ -331,17 +331,17 @@ public class DiyEyeShadowViewController : MonoBehaviour
         shimmeringBox.gameObject.SetActive(true);
         // i is put directly into both file names. The two image sets must share the same suffixes.
         string url = "Module3/shimmering_bowl/shimmering-powder_" + i + ".png";
-        StartCoroutine(LoadTexture(url, shimmeringBox, (obj) =>
+        StartCoroutine(LoadTexture(url, shimmeringBox, (loaded) =>
         {
             // The animation runs only if the powder image loaded. On failure the box stays active
             // but does not move.
-            if (obj) StartCoroutine(ShowShimmeringAnim(i));
+            if (loaded) StartCoroutine(ShowShimmeringAnim(i));
         }));
 
         SpriteRenderer shimmer = pan.FindChild("Shimmering").GetComponent<SpriteRenderer>();
         SpriteRenderer shimmerDui = pan.FindChild("ShimmeringDui").GetComponent<SpriteRenderer>();
         url = "Module3/yanying_box/yanying_" + i + ".png";
-        StartCoroutine(LoadTexture(url, shimmer, (obj) =>
+        StartCoroutine(LoadTexture(url, shimmer, (loaded) =>
         {
             // This runs on success and on failure. On failure the sprite copied is whatever
             // shimmer holds after LoadTexture, possibly the old one or none.
@@ -360,8 +360,6 @@ public class DiyEyeShadowViewController : MonoBehaviour
         // int.Parse throw, and the coroutine stops there.
         particle.startColor = (GameManager.Instance.shimmeringColors[int.Parse(index) - 1]);
         shimmerDui.color = new Color(1, 1, 1, 0);
-        Vector3 v3 = shimmeringBox.transform.localPosition;
-        v3.x = 5.5f;
 
         // The box stops 1.2 to the right of the pan and is turned 90 degrees before the particles
         // start.

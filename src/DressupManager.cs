@@ -37,24 +37,24 @@ public class DressupManager : GamePageManager
         var assetList = new List<Asset>();
         // Deduplicates queued paths; stick keys get a "stick_" prefix so a stick name cannot clash
         // with a style_color key.
-        var checkEable = new Dictionary<string,bool>();
+        var queuedKeys = new Dictionary<string,bool>();
         foreach(var data in GameManager.Instance.diyProps)
         {
             // Props sharing style and colour share one icon, e.g. two props of "a_red" queue a
             // single "a_red.png".
             string key = data.style + "_" + data.color;
-            if (!checkEable.ContainsKey(key))
+            if (!queuedKeys.ContainsKey(key))
             {
                 var url = "Module5/diyIcons/" + key + ".png";
                 assetList.Add(CreateAsset(url));
-                checkEable[key] = true;
+                queuedKeys[key] = true;
             }
             
-            if(!checkEable.ContainsKey("stick_" + data.stick))
+            if(!queuedKeys.ContainsKey("stick_" + data.stick))
             {
                 var url2 = "Module5/diyIcons/" + data.stick + ".png";
                 assetList.Add(CreateAsset(url2));
-                checkEable["stick_" + data.stick] = true;
+                queuedKeys["stick_" + data.stick] = true;
             }
         }
         // Assets must be added before base.StartPreLoad begins loading.

@@ -101,7 +101,7 @@ public class DressupViewController : MonoBehaviour
         string url = "Module2/DIY/" + diyProp.style + "_" + diyProp.color + ".png";
         // The DIY prop and the preset photobooth prop are exclusive: once the DIY picture loads,
         // the preset one's picture is destroyed.
-        StartCoroutine(LoadTexture(url, m_Part.diyPhotobooth, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.diyPhotobooth, (bool loaded) =>
         {
             DestroyDress(m_Part.photobooth);
         }));
@@ -131,7 +131,7 @@ public class DressupViewController : MonoBehaviour
         m_Part.propParticle.Play();
 
         string url = "Module5/photobooth/photobooth_" + i + ".png";
-        StartCoroutine(LoadTexture(url, m_Part.photobooth, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.photobooth, (bool loaded) =>
         {
             DestroyDress(m_Part.diyPhotobooth);
         }));
@@ -197,7 +197,7 @@ public class DressupViewController : MonoBehaviour
         string url = "Module4/earrings/earrings_l_" + i + ".png";
         // Only the left earring picture is loaded; the right earring reuses the same sprite once
         // it arrives.
-        StartCoroutine(LoadTexture(url, m_Part.earringL, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.earringL, (bool loaded) =>
         {
             m_Part.earringR.sprite = m_Part.earringL.sprite;
         }));
@@ -244,12 +244,12 @@ public class DressupViewController : MonoBehaviour
         string url = "Module5/shoes/shoes_l_" + i + ".png";
         // Each shoe's parent renderer, the bare foot, is hidden only after its shoe picture has
         // loaded, so a failed load leaves the foot visible.
-        StartCoroutine(LoadTexture(url, m_Part.shoeL, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.shoeL, (bool loaded) =>
         {
             m_Part.shoeL.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
         }));
         url = "Module5/shoes/shoes_r_" + i + ".png";
-        StartCoroutine(LoadTexture(url, m_Part.shoeR, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.shoeR, (bool loaded) =>
         {
             m_Part.shoeR.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
         }));
@@ -314,7 +314,7 @@ public class DressupViewController : MonoBehaviour
     {
         string url;
         url = "Module5/cloth/top/cloth" + index + "_body.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothTop, (bool flag) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothTop, (bool loaded) =>
         {
             m_Part.clothTop.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
             m_Part.clothTop.gameObject.SetActive(true);
@@ -373,21 +373,21 @@ public class DressupViewController : MonoBehaviour
     void LoadBottomCloth(string index)
     {
         string url = "Module5/cloth/bottoms/cloth" + index + "_hip.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothBottom, (bool flag) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothBottom, (bool loaded) =>
         {
             m_Part.clothBottom.gameObject.SetActive(true);
             m_Part.clothBottom.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
         }));
 
         url = "Module5/cloth/bottoms/cloth" + index + "_leg_l.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothLegL, (bool flag) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothLegL, (bool loaded) =>
         {
             m_Part.clothLegL.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
             m_Part.clothLegL.gameObject.SetActive(true);
         }));
 
         url = "Module5/cloth/bottoms/cloth" + index + "_leg_r.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothLegR, (bool flag) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothLegR, (bool loaded) =>
         {
             m_Part.clothLegR.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
             m_Part.clothLegR.gameObject.SetActive(true);
@@ -452,7 +452,7 @@ public class DressupViewController : MonoBehaviour
         }
 
         string url = "Module5/skirt/dress" + i + "_body.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothTop, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothTop, (bool loaded) =>
         {
             m_Part.clothTop.gameObject.SetActive(true);
 
@@ -472,30 +472,30 @@ public class DressupViewController : MonoBehaviour
 
         url = "Module5/skirt/dress" + i + "_arm_l.png";
         // Arm and hip pieces are shown only if their picture loaded, as some dresses have none.
-        StartCoroutine(LoadTexture(url, m_Part.clothArmL, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothArmL, (bool loaded) =>
         {
-            m_Part.clothArmL.gameObject.SetActive(obj);
+            m_Part.clothArmL.gameObject.SetActive(loaded);
         }));
 
         url = "Module5/skirt/dress" + i + "_arm_r.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothArmR, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothArmR, (bool loaded) =>
         {
-            m_Part.clothArmR.gameObject.SetActive(obj);
+            m_Part.clothArmR.gameObject.SetActive(loaded);
         }));
 
         url = "Module5/skirt/dress" + i + "_hip.png";
-        StartCoroutine(LoadTexture(url, m_Part.clothBottom, (bool obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.clothBottom, (bool loaded) =>
         {
-            m_Part.clothBottom.gameObject.SetActive(obj);
+            m_Part.clothBottom.gameObject.SetActive(loaded);
             m_Part.clothBottom.transform.parent.GetComponent<SpriteRenderer>().enabled = false;
         }));
         // Only dresses 7 and 11 have a piece drawn below the hip.
         if (i == "7" || i == "11")
         {
             url = "Module5/skirt/dress" + i + "_blow_hip.png";
-            StartCoroutine(LoadTexture(url, m_Part.clothBelow, (bool obj) =>
+            StartCoroutine(LoadTexture(url, m_Part.clothBelow, (bool loaded) =>
             {
-                m_Part.clothBelow.gameObject.SetActive(obj);
+                m_Part.clothBelow.gameObject.SetActive(loaded);
             }));
         }
         else

@@ -16,8 +16,8 @@ public class HiddViewController : MonoBehaviour
 	private float m_totalTick;
 	private float m_currentTick;
 
-	private int m_hitPestCount;
-	private int m_maxHitPests = 6;
+	private int m_foundCount;
+	private int m_itemsToFind = 6;
 
 	void Start()
 	{
@@ -38,7 +38,7 @@ public class HiddViewController : MonoBehaviour
 		{
 			DiyEyeShadowManager.Instance.uiController.timeText.text = time + "";
 
-			if(m_hitPestCount >= m_maxHitPests)
+			if(m_foundCount >= m_itemsToFind)
 			{
 				Complete(true);
 			}
@@ -76,8 +76,8 @@ public class HiddViewController : MonoBehaviour
 		else
 		{
 			var popup = ConfirmPopUpController.CreateAlert();
-			popup.Show("You failed to find all the resources, would you like to try again?", (flag)=>{
-				if(flag)
+			popup.Show("You failed to find all the resources, would you like to try again?", (yes)=>{
+				if(yes)
 				{
 					RestartGame();
 				}
@@ -119,10 +119,10 @@ public class HiddViewController : MonoBehaviour
 		evt.pressObject.GetComponent<Collider2D>().enabled = false;
 		evt.pressObject.transform.DOScale(0f, 1f).SetEase(Ease.OutBack);
 
-		// The hit count rises only after the spin finishes, so a win can arrive up to a second
+		// The found count rises only after the spin finishes, so a win can arrive up to a second
 		// after the last tap; if the timer expires first, the round stays lost.
 		evt.pressObject.transform.DOLocalRotate(new Vector3(0, 0, 360), 1f, RotateMode.FastBeyond360).OnComplete(()=>{
-			m_hitPestCount++;
+			m_foundCount++;
 			var okNode = hiddIcons.FindChild(evt.pressObject.name).FindChild("OK");
 			okNode.gameObject.SetActive(true);
 			okNode.localScale = Vector3.zero;
@@ -135,11 +135,11 @@ public class HiddViewController : MonoBehaviour
 			particle.transform.localScale = Vector3.one;
 			particle.transform.localPosition = Vector3.zero;
 			Destroy(particle.gameObject, 3f);
-			DiyEyeShadowManager.Instance.uiController.SetProgress((float)m_hitPestCount / (float)m_maxHitPests);
+			DiyEyeShadowManager.Instance.uiController.SetProgress((float)m_foundCount / m_itemsToFind);
 
 			// Six finds end the round early with success; the timer branch checks the same limit
 			// when time runs out.
-			if(m_IsRunningGame && m_hitPestCount >= m_maxHitPests)
+			if(m_IsRunningGame && m_foundCount >= m_itemsToFind)
 			{
 				Complete(true);
 			}
@@ -167,7 +167,7 @@ public class HiddViewController : MonoBehaviour
 	public void RestartGame()
 	{
 		DiyEyeShadowManager.Instance.uiController.timeText.text = time + "";
-		m_hitPestCount = 0;
+		m_foundCount = 0;
 
 		DiyEyeShadowManager.Instance.uiController.SetProgress(0);
 		DiyEyeShadowManager.Instance.uiController.ShowCountDown();

@@ -60,14 +60,14 @@ public class HomePageUIController : MonoBehaviour
         iapPopUp.localPosition = new Vector3(0, 0, 0);
     }
 
-    private void OnAudioChange(bool flag)
+    private void OnAudioChange(bool muted)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnAudio.GetComponent<Toggle>().isOn = flag;
+        btnAudio.GetComponent<Toggle>().isOn = muted;
         // A checked toggle means muted: it stores 0 and sets the volume to 0. LaunchManager reads
         // the same key directly as the volume.
-        PlayerPrefs.SetInt("audio", flag ? 0 : 1);
-        AudioListener.volume = flag ? 0 : 1;
+        PlayerPrefs.SetInt("audio", muted ? 0 : 1);
+        AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save();
     }
 

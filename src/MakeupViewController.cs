@@ -68,7 +68,7 @@ public class MakeupViewController : MonoBehaviour {
         var url = "Module4/brow/brow_l_" + i + ".png";
         // The base brow layer is hidden only after the new left brow loads, so a failed load keeps
         // the original visible.
-        StartCoroutine(LoadTexture(url, m_Part.browL, (obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.browL, (loaded) =>
         {
             m_Part.browL.transform.parent.GetComponent<Renderer>().enabled = false;
             m_Part.browR.transform.parent.GetComponent<Renderer>().enabled = false;
@@ -107,7 +107,7 @@ public class MakeupViewController : MonoBehaviour {
         var url = "Module4/earrings/earrings_l_" + i + ".png";
         // The right earring reuses the left sprite once it is loaded, so only one file is read per
         // pair.
-        StartCoroutine(LoadTexture(url, m_Part.earringL, (obj) => { m_Part.earringR.sprite = m_Part.earringL.sprite; }));
+        StartCoroutine(LoadTexture(url, m_Part.earringL, (loaded) => { m_Part.earringR.sprite = m_Part.earringL.sprite; }));
         // Runs before the load finishes, so ordering is based on the current sprites.
         m_Part.UpdateEarringsZ();
         MakeupManager.Instance.uiController.ShowFinishBtn();
@@ -171,14 +171,14 @@ public class MakeupViewController : MonoBehaviour {
         GameManager.Instance.hairIndex = i;
         hairParticle.Play();
         var url = "Module4/hair/hair_" + i + ".png";
-        StartCoroutine(LoadTexture(url, m_Part.hair, (obj) =>
+        StartCoroutine(LoadTexture(url, m_Part.hair, (loaded) =>
         {
             m_Part.hair.transform.parent.GetComponent<Renderer>().enabled = false;
             m_Part.otherHair.GetComponent<Renderer>().enabled = false;
         }
         ));
         url = "Module4/hair/h_" + i + ".png";
-        StartCoroutine(LoadTexture(url, m_Part.hair_back, (obj) => { m_Part.hair_back.transform.parent.GetComponent<Renderer>().enabled = false; }
+        StartCoroutine(LoadTexture(url, m_Part.hair_back, (loaded) => { m_Part.hair_back.transform.parent.GetComponent<Renderer>().enabled = false; }
         ));
         MakeupManager.Instance.uiController.ShowFinishBtn();
         GamePageManager.gamePageInstance.PlayRandomSound();
@@ -219,13 +219,13 @@ public class MakeupViewController : MonoBehaviour {
         // Folder 2 feeds the _1 mouth layers and folder 1 the _2 layers; "d" and "u" pick the
         // bottom and top halves.
         var url = "Module4/mouth/2/" + i + "d.png";
-        StartCoroutine(LoadTexture(url, m_Part.mouth_bottom_1, (obj) => { m_Part.mouth_bottom_1.transform.parent.GetComponent<Renderer>().enabled = false; }));
+        StartCoroutine(LoadTexture(url, m_Part.mouth_bottom_1, (loaded) => { m_Part.mouth_bottom_1.transform.parent.GetComponent<Renderer>().enabled = false; }));
         url = "Module4/mouth/2/" + i + "u.png";
-        StartCoroutine(LoadTexture(url, m_Part.mouth_top_1, (obj) => { m_Part.mouth_top_1.transform.parent.GetComponent<Renderer>().enabled = false; }));
+        StartCoroutine(LoadTexture(url, m_Part.mouth_top_1, (loaded) => { m_Part.mouth_top_1.transform.parent.GetComponent<Renderer>().enabled = false; }));
         url = "Module4/mouth/1/" + i + "d.png";
-        StartCoroutine(LoadTexture(url, m_Part.mouth_bottom_2, (obj) => { m_Part.mouth_bottom_2.transform.parent.GetComponent<Renderer>().enabled = false; }));
+        StartCoroutine(LoadTexture(url, m_Part.mouth_bottom_2, (loaded) => { m_Part.mouth_bottom_2.transform.parent.GetComponent<Renderer>().enabled = false; }));
         url = "Module4/mouth/1/" + i + "u.png";
-        StartCoroutine(LoadTexture(url, m_Part.mouth_top_2, (obj) => { m_Part.mouth_top_2.transform.parent.GetComponent<Renderer>().enabled = false; }));
+        StartCoroutine(LoadTexture(url, m_Part.mouth_top_2, (loaded) => { m_Part.mouth_top_2.transform.parent.GetComponent<Renderer>().enabled = false; }));
         MakeupManager.Instance.uiController.ShowFinishBtn();
         GamePageManager.gamePageInstance.PlayRandomSound();
     }

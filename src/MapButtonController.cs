@@ -16,14 +16,14 @@ public class MapButtonController : MonoBehaviour
         // CreateAlert returns null if the prefab is missing, and Show is called here without a
         // check.
         BackMapAlertPopController popUp = BackMapAlertPopController.CreateAlert();
-        popUp.Show((value) =>
+        popUp.Show((yes) =>
         {
-            if(value)
+            if(yes)
             {
                 // Disabling marks this button done once the map load has started.
                 enabled = false;  
-                Loading preview = Instantiate(Resources.Load<Loading>("Loading"));
-                preview.nextScene = "MapPage";   
+                Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+                loading.nextScene = "MapPage";   
             }
         });
     }

@@ -159,11 +159,11 @@ public class MapViewController : MonoBehaviour
 
     void LoadLevel(string levelName, Transform btn)
     {
-        Transform tien = Instantiate<Transform>(flashLight);
-        tien.parent = btn;
-        tien.localScale = Vector3.one * 2f;
-        tien.localPosition = new Vector3(0.9f, 1f, 1f);
-        Destroy(tien.gameObject, 1f);
+        Transform flash = Instantiate<Transform>(flashLight);
+        flash.parent = btn;
+        flash.localScale = Vector3.one * 2f;
+        flash.localPosition = new Vector3(0.9f, 1f, 1f);
+        Destroy(flash.gameObject, 1f);
         btn.GetComponent<Animator>().Play("Click");
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
         Loading loading = Instantiate(Resources.Load<Loading>("Loading"));

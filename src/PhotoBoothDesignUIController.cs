@@ -229,35 +229,29 @@ public class PhotoBoothDesignUIController : MonoBehaviour
     /// </summary>
     public void UnlockIcons()
     {
-        ToolIconButton[] decorateAccessoryButtons1 = pb1Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons1)
+        foreach (ToolIconButton button in pb1Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }
 
-        ToolIconButton[] decorateAccessoryButtons2 = pb2Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons2)
+        foreach (ToolIconButton button in pb2Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }
-        ToolIconButton[] decorateAccessoryButtons3 = pb3Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons3)
+        foreach (ToolIconButton button in pb3Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }
 
-        ToolIconButton[] decorateAccessoryButtons4 = pb4Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons4)
+        foreach (ToolIconButton button in pb4Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }
-        ToolIconButton[] decorateAccessoryButtons5 = pb5Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons5)
+        foreach (ToolIconButton button in pb5Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }
-        ToolIconButton[] decorateAccessoryButtons6 = pb6Icons.GetComponentsInChildren<ToolIconButton>(true);
-        foreach (ToolIconButton button in decorateAccessoryButtons6)
+        foreach (ToolIconButton button in pb6Icons.GetComponentsInChildren<ToolIconButton>(true))
         {
             button.Unlock();
         }

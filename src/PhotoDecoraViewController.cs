@@ -79,12 +79,12 @@ public class PhotoDecoraViewController : MonoBehaviour
 
         float configHeight = 460;
         float configFullHeight = 860;
-        float halfWidth = Screen.width;
-        float halfHeight = Screen.height;
+        float screenWidth = Screen.width;
+        float screenHeight = Screen.height;
 
         // The photo scale is the ratio of 460 to the screen width, so on a 920-pixel-wide screen
         // photoSc is 0.5.
-        photoSc = configHeight / halfWidth;
+        photoSc = configHeight / screenWidth;
 
         photo.transform.localScale = new Vector3(photoSc, photoSc, 1);
 
@@ -257,9 +257,9 @@ public class PhotoDecoraViewController : MonoBehaviour
         sr.material = spriteMaskMat;
         // The collider and SpriteDrag are added only after the texture loads; a failed load leaves
         // an undraggable empty sticker in the layer.
-        StartCoroutine(LoadTexture(url, sr, delegate (bool value)
+        StartCoroutine(LoadTexture(url, sr, delegate (bool loaded)
         {
-            if (value)
+            if (loaded)
             {
                 var col = go.AddComponent<BoxCollider2D>();
                 col.isTrigger = true;

@@ -59,9 +59,9 @@ public class PhotoUIController : MonoBehaviour
         // The button stays unclickable until its pop-in tween finishes, so a tap during the
         // scale-up cannot start a photo.
         this.buttonCamera.enabled = false;
-        Transform transform = this.buttonCamera.transform.FindChild("Image");
-        transform.DOKill();
-        transform.localScale = Vector3.one;
+        Transform image = this.buttonCamera.transform.FindChild("Image");
+        image.DOKill();
+        image.localScale = Vector3.one;
         // The "photo" child is slid up to y 322 after each shot; resetting it here puts it back in
         // place for the next one.
         this.buttonCamera.transform.FindChild("photo").localPosition = Vector3.zero;
@@ -224,12 +224,12 @@ public class PhotoUIController : MonoBehaviour
     {
         if (this.secondContent.childCount > 0)
         {
-            RectTransform rectTransform = this.secondContent.GetChild(0) as RectTransform;
-            rectTransform.SetParent(base.transform);
+            RectTransform child = this.secondContent.GetChild(0) as RectTransform;
+            child.SetParent(base.transform);
             // Parked far off screen as well as deactivated, so it stays out of view even if it is
             // reactivated before being placed.
-            rectTransform.anchoredPosition = new Vector2(2000f, 2000f);
-            rectTransform.gameObject.SetActive(false);
+            child.anchoredPosition = new Vector2(2000f, 2000f);
+            child.gameObject.SetActive(false);
         }
     }
 
@@ -299,7 +299,7 @@ public class PhotoUIController : MonoBehaviour
         // RGB24 full-screen grab; ReadPixels must run after WaitForEndOfFrame so the frame has
         // been fully rendered.
         Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
-        texture.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0, false);
+        texture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0, false);
         texture.Apply();
         yield return new WaitForEndOfFrame();
         canvas.planeDistance = planeDistance;
@@ -307,12 +307,12 @@ public class PhotoUIController : MonoBehaviour
         // A temporary full-size Image fades from opaque to clear as the white flash, then is
         // destroyed.
         GameObject go = new GameObject("__temp");
-        Image mask = go.AddComponent<Image>();
-        mask.rectTransform.sizeDelta = new Vector2(2048f, 2048f);
+        Image flash = go.AddComponent<Image>();
+        flash.rectTransform.sizeDelta = new Vector2(2048f, 2048f);
         go.transform.SetParent(canvas.transform);
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
-        yield return mask.DOFade(0f, 0.5f).WaitForCompletion();
+        yield return flash.DOFade(0f, 0.5f).WaitForCompletion();
         Destroy(go);
         if (PhotoManager.Instance.decoraViewController.photo.sprite && PhotoManager.Instance.decoraViewController.photo.sprite.texture)
         {
@@ -321,7 +321,7 @@ public class PhotoUIController : MonoBehaviour
             DestroyImmediate(PhotoManager.Instance.decoraViewController.photo.sprite.texture);
             DestroyImmediate(PhotoManager.Instance.decoraViewController.photo.sprite);
         }
-        PhotoManager.Instance.decoraViewController.photo.sprite = Sprite.Create(texture, new Rect(0f, 0f, (float)texture.width, (float)texture.height), Vector2.one * 0.5f, 100f);
+        PhotoManager.Instance.decoraViewController.photo.sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.one * 0.5f, 100f);
         yield return (this.buttonCamera.transform.FindChild("photo") as RectTransform).DOAnchorPosY(322f, 0.75f, false).WaitForCompletion();
         yield return new WaitForSeconds(0.5f);
         PhotoManager.Instance.ShowPhotoDecorationView();

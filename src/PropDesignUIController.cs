@@ -190,9 +190,9 @@ public class PropDesignUIController : MonoBehaviour
             ConfirmPopUpController popup = ConfirmPopUpController.CreateAlert();
             popup.Show("The designed prop is saved. Do you wanna design another one?"
                     ,
-                        (bool obj) =>
+                        (bool yes) =>
                         {
-                            if (obj)
+                            if (yes)
                             {
                                 PropDesignManager.Instance.ResetGame();
                             }

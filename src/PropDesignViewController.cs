@@ -78,9 +78,9 @@ public class PropDesignViewController : MonoBehaviour {
 		url = "Module2/Cut/cut_" + i + "_eye_l.png";
 		// The knife step depends on this load: a style with no eye image fails here, leaving
 		// m_knifeCut at 0 so the knife is skipped.
-		StartCoroutine (LoadTexture (url, cut_eye_l, (bool obj) => {
-			ShowJianDao(obj);
-			if(obj){
+		StartCoroutine (LoadTexture (url, cut_eye_l, (bool loaded) => {
+			ShowJianDao(loaded);
+			if(loaded){
 				m_knifeCut ++;
 			}
 		}));
@@ -243,7 +243,7 @@ public class PropDesignViewController : MonoBehaviour {
 		string url = "Module2/DIY/" + m_styleIndex + "_" + i + ".png";
 		// The paint layer starts fully transparent; the brush raises its alpha toward 1.
 		styleTop.color = new Color (1f, 1f, 1f, 0f);
-		StartCoroutine (LoadTexture (url, styleTop, (bool obj) => {
+		StartCoroutine (LoadTexture (url, styleTop, (bool loaded) => {
 			GamePageManager.gamePageInstance.PlayRandomSoundImmediately();
 			m_uiController.HideSecondBar (false);
 			ShowBursh();
@@ -337,7 +337,7 @@ public class PropDesignViewController : MonoBehaviour {
 		}
 		Transform stick = designContent.FindChild ("Stick");
 		stick.position = glueDrop.transform.position + new Vector3(0.25f, -2.2f, 0f);
-		StartCoroutine (LoadTexture (url, stick.GetComponent<SpriteRenderer>(), (bool obj) => {
+		StartCoroutine (LoadTexture (url, stick.GetComponent<SpriteRenderer>(), (bool loaded) => {
 			m_step = 4;
 			GamePageManager.gamePageInstance.PlayRandomSound();
 			completeParticle.Play();

@@ -128,8 +128,7 @@ public class RotateScaleButton : MonoBehaviour
             }
             else
             {
-                Vector3 mousePosition = Input.mousePosition;
-                moveDelta = mousePosition - this.m_MouseScreenPos;
+                moveDelta = Input.mousePosition - this.m_MouseScreenPos;
                 this.m_MouseScreenPos = Input.mousePosition;
             }
             if (!this.m_isPhoto)

@@ -109,8 +109,8 @@ public class StoryViewController : MonoBehaviour
         {
             AudioManager.Instance.StopAllCoroutines();
             enabled = false;
-            Loading preview = Instantiate(Resources.Load<Loading>("Loading"));
-            preview.nextScene = "MapPage";
+            Loading loading = Instantiate(Resources.Load<Loading>("Loading"));
+            loading.nextScene = "MapPage";
         }
     }
     public void OnSkip()

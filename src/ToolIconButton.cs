@@ -123,17 +123,17 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         m_lockImg = null;
     }
 
-    void OnToggleChange(bool flag)
+    void OnToggleChange(bool isOn)
     {
-        if (flag)//toggle状态打开才执行，关闭不执行
+        if (isOn)//toggle状态打开才执行，关闭不执行
         {
-            if (m_tg_default != flag)
+            if (m_tg_default != isOn)
             {
                 AudioManager.Instance.PlaySoundEffect("UI/button_common");
                 this.onClickEvent.Invoke();
             }
         }
-        m_tg_default = flag;
+        m_tg_default = isOn;
     }
 
     public void OnPointerClick(PointerEventData eventData)
