@@ -242,8 +242,8 @@ public class DressupViewController : MonoBehaviour
         shoeParticle.Play();
 
         string url = "Module5/shoes/shoes_l_" + i + ".png";
-        // Each shoe's parent renderer, the bare foot, is hidden only after its shoe picture has
-        // loaded, so a failed load leaves the foot visible.
+        // Each shoe's parent renderer, the bare foot, is hidden once its shoe picture's load ends,
+        // whether or not it loaded.
         StartCoroutine(LoadTexture(url, m_Part.shoeL, (bool loaded) =>
         {
             m_Part.shoeL.transform.parent.GetComponent<SpriteRenderer>().enabled = false;

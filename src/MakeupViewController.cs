@@ -66,8 +66,8 @@ public class MakeupViewController : MonoBehaviour {
     {
         eyebrowParticle.Play();
         var url = "Module4/brow/brow_l_" + i + ".png";
-        // The base brow layer is hidden only after the new left brow loads, so a failed load keeps
-        // the original visible.
+        // The base brow layer is hidden once the new left brow's load ends, whether or not it
+        // loaded.
         StartCoroutine(LoadTexture(url, m_Part.browL, (loaded) =>
         {
             m_Part.browL.transform.parent.GetComponent<Renderer>().enabled = false;
@@ -118,8 +118,8 @@ public class MakeupViewController : MonoBehaviour {
     {
         lash_eyeshadow_brow_particle.Play();
 
-        // Unlike brows and hair, the base eyeshadow is hidden before loading, so a failed load
-        // leaves no eyeshadow shown.
+        // The base eyeshadow is hidden before loading, so a failed load leaves no eyeshadow
+        // shown.
         m_Part.eyeShadow.transform.parent.GetComponent<Renderer>().enabled = false;
         m_Part.eyeshadow_c.transform.parent.GetComponent<Renderer>().enabled = false;
 

@@ -368,8 +368,8 @@ public class PropDesignUIController : MonoBehaviour
             secondIconBar.gameObject.SetActive(false);
         });
 
-        // When showFirstBar is false, only the second bar closes. OnClickFinish relies on this to
-        // handle its own flow.
+        // When showFirstBar is false, only the second bar closes. ShowJianDao and ChangeColor rely
+        // on this to handle their own flow.
         if (showFirstBar)
             ShowFirstIconBar();
 
