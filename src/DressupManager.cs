@@ -52,8 +52,8 @@ public class DressupManager : GamePageManager
             
             if(!queuedKeys.ContainsKey("stick_" + data.stick))
             {
-                var url2 = "Module5/diyIcons/" + data.stick + ".png";
-                assetList.Add(CreateAsset(url2));
+                var url = "Module5/diyIcons/" + data.stick + ".png";
+                assetList.Add(CreateAsset(url));
                 queuedKeys["stick_" + data.stick] = true;
             }
         }
