@@ -78,9 +78,7 @@ public class PhotoDecoraViewController : MonoBehaviour
         photo.GetComponent<SpriteDrag>().OnBeginDragAction += OnStickersBeginDrag;
 
         float configHeight = 460;
-        float configFullHeight = 860;
         float screenWidth = Screen.width;
-        float screenHeight = Screen.height;
 
         // The photo scale is the ratio of 460 to the screen width, so on a 920-pixel-wide screen
         // photoSc is 0.5.
